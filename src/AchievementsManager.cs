@@ -1,0 +1,197 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public static class AchievementsManager {
+
+    static Dictionary<int, List<float>> chopTimes = new Dictionary<int, List<float>>();
+
+    public static void CheckSaveAchievements(){ 
+        CheckBarbarianSmith();
+        CheckOgreSmith();
+        CheckSailorSmith();
+        CheckLoyalSmith();
+        CheckMultiAnvil();
+        CheckShowRealBlackSmith();
+        CheckPioneerSmith();
+        CheckOldSchoolSmith();
+        CheckSteamerSmith();
+        CheckIcebreakerSmith();
+    }
+
+    public static void CheckLevelAchievements(){
+        CheckBarbarianSmith();
+        CheckOgreSmith();
+        CheckSailorSmith();
+        CheckSteamerSmith();
+    }
+
+    public static void CheckBarbarianSmith(){
+        bool isAchived = SaveManager.GetCurrentLevel() >= 5;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement BarbarianSmith: " + isAchived + ", " + SaveManager.GetCurrentLevel());
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.BarbarianSmith);
+    }
+
+    public static void CheckOgreSmith(){
+        bool isAchived = SaveManager.GetCurrentLevel() >= 7;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement OgreSmith: " + isAchived + ", " + SaveManager.GetCurrentLevel());
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.OgreSmith);
+    }
+
+    public static void CheckSailorSmith(){
+        bool isAchived = SaveManager.GetCurrentLevel() >= 10;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement SailorSmith: " + isAchived + ", " + SaveManager.GetCurrentLevel());
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.SailorSmith);
+    }
+
+    public static void CheckLoyalSmith(){
+        int launchTimes = SaveManager.GetIntValue(IntKeys.LaunchTimes, 0);
+        bool isAchived = launchTimes >= 7;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement LoyalSmith: " + isAchived + ", " + launchTimes);
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.LoyalSmith);
+    }
+
+    public static void CheckMultiAnvil(){
+        int totalMultiPlays = (int)SaveManager.GetULongValue(ULongKeys.TotalMultiPlays, 0ul);
+        bool isAchived = totalMultiPlays >= 10;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement MultiAnvil: " + isAchived + ", " + totalMultiPlays);
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.MultiAnvil);
+    }
+
+    public static void CheckShowRealBlackSmith(){
+        bool isAchived = false;
+        int winSteamIDCount = SaveManager.GetIntValue(IntKeys.WinSteamIDCount, 0);
+        ulong totalWins = (ulong)SaveManager.GetULongValue(ULongKeys.TotalWins, 0ul);        
+        isAchived = (totalWins >= 5) && winSteamIDCount >= 5;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement ShowRealBlackSmith: " + isAchived + ", " + totalWins + ", " + winSteamIDCount);
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.ShowRealBlackSmith);
+    }
+
+     public static void CheckPioneerSmith(){
+        bool isAchived = false;
+        int winStrongerSteamIDCount = SaveManager.GetIntValue(IntKeys.WinStrongerSteamIDCount, 0); 
+        isAchived = winStrongerSteamIDCount >= 10;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement PioneerSmith: " + isAchived + ", " + winStrongerSteamIDCount);
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.PioneerSmith);
+    }
+
+    public static void CheckOldSchoolSmith(){
+        int muchFaster4PlayerMatches = SaveManager.GetIntValue(IntKeys.MuchFaster4PlayerMatches, 0);
+        bool isAchived = muchFaster4PlayerMatches >= 25;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement OldSchoolSmith: " + isAchived + ", " + muchFaster4PlayerMatches);
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.OldSchoolSmith);
+    }
+
+    public static void CheckSteamerSmith(){
+        bool isAchived = SaveManager.GetCurrentLevel() >= 13;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement SteamerSmith: " + isAchived + ", " + SaveManager.GetCurrentLevel());
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.SteamerSmith);
+    }
+
+    public static void CheckIcebreakerSmith(){
+        int win4PlayerMatches = SaveManager.GetIntValue(IntKeys.Win4PlayerMatches, 0);
+        bool isAchived = win4PlayerMatches >= 44;
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement IcebreakerSmith: " + isAchived + ", " + win4PlayerMatches);
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.IcebreakerSmith);
+    }
+
+    public static void CheckBlackCharacterSmith(){
+        bool isAchived = false;
+
+        foreach(LobbyMember member in LobbyMembersManager.LobbyMembers.Values){                 
+            if(member.playerId != 0){              
+                if(member.charId == 1 || member.charId == 8){                    
+                    isAchived = true;                    
+                    break;
+                }
+            }
+        }
+
+        if (Debugger.Achievement) 
+            Debug.Log("Achievement BlackCharacterSmith: " + isAchived);
+
+        if (isAchived)
+            Platform.Current.UnlockAchievement(AchievementID.BlackCharacterSmith);
+    }
+
+    public static void ClearHitTimes(int playerId){                     
+        if(!chopTimes.ContainsKey(playerId)){
+            chopTimes.Add(playerId, new List<float>());
+        }  
+        
+        chopTimes[playerId].Clear();
+    }
+
+    public static void SaveHitTime(int playerId){
+        if(GameManager.Instance.GetPlayerPoints(playerId) == 1){
+            ClearHitTimes(playerId);
+        }
+
+        if(chopTimes[playerId].Count == 200) {
+            chopTimes[playerId].RemoveAt(0);
+        }
+        chopTimes[playerId].Add(Time.time - (float)(S.minusTimePause * 0.001f));
+
+        if(chopTimes[playerId].Count >= 10 && 
+        chopTimes[playerId][chopTimes[playerId].Count - 1] - chopTimes[playerId][chopTimes[playerId].Count - 10] <= 2f){
+            if (Debugger.Achievement) 
+                Debug.Log("Achievement DoubleHIT: true");            
+            Platform.Current.UnlockAchievement(AchievementID.DoubleHIT);
+        }
+
+        if(chopTimes[playerId].Count >= 99 && 
+        chopTimes[playerId][chopTimes[playerId].Count - 1] - chopTimes[playerId][chopTimes[playerId].Count - 99] <= 17f){
+            if (Debugger.Achievement) 
+                Debug.Log("Achievement TripleHit: true"); 
+            Platform.Current.UnlockAchievement(AchievementID.TripleHit);
+        }
+
+        if(S.GameMode == E.GameMode.Relax){
+            if(chopTimes[playerId].Count == 200 &&
+            chopTimes[playerId][chopTimes[playerId].Count - 1] - chopTimes[playerId][0] >= 60f){
+                if (Debugger.Achievement) 
+                    Debug.Log("Achievement RelaxedSmith: true");
+                Platform.Current.UnlockAchievement(AchievementID.RelaxedSmith);
+            }
+        }
+    }   
+}

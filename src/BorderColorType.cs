@@ -1,0 +1,5 @@
+public enum BorderColorType
+{
+    Red,
+    Green
+}

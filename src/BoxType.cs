@@ -1,0 +1,6 @@
+public enum BoxType {
+    blue,
+    red,
+    redPlus,
+    none
+}

@@ -1,0 +1,20 @@
+public enum ClientState
+{
+    None,
+    CreatingLobby,
+    CreatingPrivateLobby,
+    EnteringLobby,
+    SearchingLobby,
+    WaitingForOpponent,
+    WaitingForReady,
+    Connecting,
+    RestartingConnection,
+    Connected,
+    RestartingScene,
+    Playing,
+    Died,
+    WarmupLevel,
+    RoundFinished,
+    GameFinished,
+    Presentation
+}

@@ -1,0 +1,7 @@
+public enum Direction
+{
+    LEFT,
+    DOWN,
+    RIGHT,
+    UP
+}

@@ -1,0 +1,5 @@
+public enum FloatKeys
+{
+    DefaultFloat,
+    Exp //exp of level of player
+}

@@ -1,0 +1,10 @@
+public enum GameNetworkMessage
+{
+    Connect,
+    StartGame,
+    PlayerAction,
+    PlayerFail,
+    PlayerForceFail,
+    EndGame,
+    Ping
+}

@@ -1,0 +1,6 @@
+public enum GeneratingMode
+{
+    normal,
+    hitHit,
+    forcedFive
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using DG.Tweening;
+using TeamUtility.IO;
+
+public class GetEventL : MonoBehaviour 
+{
+	public BlacksmithManager hh;
+
+	public void Hit()
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using DG.Tweening;
+using TeamUtility.IO;
+
+public class GetEventR : MonoBehaviour 
+{
+	public BlacksmithManager hh;
+
+	public void Hit()
+	{
+		Debug.Log(" !!!!!!");
+	}
+}

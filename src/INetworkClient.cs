@@ -1,0 +1,5 @@
+public interface INetworkClient
+{
+    void PlayerDied(TypeGameOver type, bool isRed);
+    void PlayerAction(int direction);
+}

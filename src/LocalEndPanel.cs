@@ -1,0 +1,156 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LocalEndPanel : MonoBehaviour
+{
+    #region Serialized Fields and Getters
+    public LevelProgressBar levelProgressBar;
+    public ResultPlayerLabel[] resultPlayerLabel;    
+    public Animator thisAnimator;
+    public Text roundNumber;
+    #endregion
+
+    public enum ButtonType {
+        Play,
+        Rematch,
+        Quit
+    }
+
+    public List<Button> buttons = new List<Button>();
+
+    private bool isVisible;
+
+    public void PrepareData()
+    {
+        List<int> playerList = new List<int>();               
+
+        SaveManager.UpdateStat(StatisticID.TotalHits, GameManager.Instance.GetPlayerPoints(0) + GameManager.Instance.GetPlayerPoints(1));            
+                  
+        playerList = GameManager.Instance.GetPlayerResultList();
+        MyPlayerPrefs.SetInt("lcsg", GameManager.Instance.GetPlayerPoints(0));
+        for (int i = 0; i < resultPlayerLabel.Length; i++) {
+            resultPlayerLabel[i].PrepareData((PlayerID)playerList[i], true);
+        }
+        levelProgressBar.PrepareProgressBar();
+
+        SetUpRoundNumber();
+    }          
+
+    public void Show()
+    {
+        StopCoroutine("ShowCoroutine");
+        StartCoroutine("ShowCoroutine");
+    }
+
+    IEnumerator ShowCoroutine()
+    {        
+        AudioManager.Instance.FadeOutMusicVolume();
+        thisAnimator.ResetTrigger("hide_popup");
+        thisAnimator.SetTrigger("show_popup");       
+
+        yield return new WaitForSeconds(0.5f);
+
+        isVisible = true;
+
+        float exp = Mathf.Max(GameManager.Instance.GetPlayerPoints(0), GameManager.Instance.GetPlayerPoints(1)) * 0.05f;        
+        levelProgressBar.Show(exp);
+        GameManager.Instance.EnableInput();
+    }
+
+    public void Hide() {
+        isVisible = false;
+        StopCoroutine("ShowCoroutine");
+        thisAnimator.ResetTrigger("show_popup");
+        thisAnimator.SetTrigger("hide_popup");
+        AudioManager.Instance.FadeInMusicVolue();
+        GameManager.Instance.DisableInput();
+    }
+    
+    private void SetUpRoundNumber() {
+        if (GameManager.Instance.IsMatchOver()) {
+            roundNumber.text = "GAME OVER";
+
+            buttons[0].gameObject.SetActive(false);
+            buttons[1].gameObject.SetActive(true);
+
+            Navigation navigation = buttons[2].navigation;
+            navigation.selectOnLeft = buttons[1];
+            buttons[2].navigation = navigation;
+
+            InputHandlerManager.Instance.SetSelectedGameObject(buttons[1]);
+        }
+        else
+        {            
+            roundNumber.text = string.Format("ROUND {0}", GameManager.Instance.CurrentRound + 1);
+            
+            buttons[0].gameObject.SetActive(true);
+            buttons[1].gameObject.SetActive(false);
+
+            Navigation navigation = buttons[2].navigation;
+            navigation.selectOnLeft = buttons[0];
+            buttons[2].navigation = navigation;
+
+            InputHandlerManager.Instance.SetSelectedGameObject(buttons[0]);            
+        }
+    }
+
+    #region UI Callback
+    public void OnButtonPlay() {
+        GameManager.Instance.DisableInput();
+        isVisible = false;
+
+        GUIManager.Instance.PlayAudioTapButton();
+        thisAnimator.ResetTrigger("show_popup");
+        thisAnimator.SetTrigger("hide_popup");
+
+        GameManager.Instance.NewRound(GUIManager.Instance.RandomizeNewSeed());
+    }
+
+    public void OnButtonRematch() {
+        GameManager.Instance.DisableInput();
+        GUIManager.Instance.PlayAudioTapButton();
+        isVisible = false;
+
+        thisAnimator.ResetTrigger("show_popup");
+        thisAnimator.SetTrigger("hide_popup");
+
+        GameManager.Instance.RestartGame(GUIManager.Instance.RandomizeNewSeed());
+    }
+
+    public void OnButtonQuit() {
+        GameManager.Instance.DisableInput();
+        GUIManager.Instance.PlayAudioTapButton();
+        
+        StartCoroutine(IEPressButtonHome());
+    }
+
+    IEnumerator IEPressButtonHome() {        
+        Hide();
+        yield return new WaitForSeconds(0.5f);
+        GameManager.Instance.OnGameOverHide();
+        GUIManager.Instance.ShowMenu(true);
+    }
+    #endregion
+
+    #region INPUT
+    void Update() {
+        if (GameManager.Instance.IsInputEnabled && isVisible) {
+            HandleInput();
+        }
+    }
+
+    protected void HandleInput()
+    {
+        if (InputHandlerManager.Instance.BackPressed())
+        {
+            GUIManager.Instance.HideCursor();
+            OnButtonQuit();
+            return;
+        }
+
+        InputHandlerManager.Instance.HandleInput();
+    }
+    #endregion
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Rank updated event handler.
+/// </summary>
+public delegate void OnRankUpdated(int newRank, int isGreater);
