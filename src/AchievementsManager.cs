@@ -185,7 +185,7 @@ public static class AchievementsManager {
             Platform.Current.UnlockAchievement(AchievementID.TripleHit);
         }
 
-        if(S.GameMode == E.GameMode.Relax){
+        if(S.GameMode == GameMode.Single){
             if(chopTimes[playerId].Count == 200 &&
             chopTimes[playerId][chopTimes[playerId].Count - 1] - chopTimes[playerId][0] >= 60f){
                 if (Debugger.Achievement) 

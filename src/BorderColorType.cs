@@ -1,5 +1,6 @@
 public enum BorderColorType
 {
     Red,
-    Green
+    Green,
+    Gray
 }

@@ -21,7 +21,7 @@ public class GUIManager : MonoBehaviour
 	StateMenu stateMenu;
 	Menus panelMenu;
 
-	public PauseManager pauseManager;
+	public PausePopupPanel pauseManager;
 	public TutorialManager tutorialManager;
 	public SettingsManager settingsManager;
 	public ShopManager shopManager;
@@ -210,7 +210,7 @@ public class GUIManager : MonoBehaviour
 			animatorPanelMenu.ResetTrigger("show_menu");
 			animatorPanelMenu.SetTrigger("play_game");
 
-			if(StateMenu == StateMenu.inSplash) {
+			if(StateMenu == StateMenu.inMain) {
 				StartCoroutine(IEHitHero());
 			}
 		}

@@ -76,6 +76,11 @@ public class InputHandlerManager : MonoBehaviour
         }
     }
 
+    private void Awake()
+    {
+        ClearBlacksmithInput();
+    }
+
     private void LateUpdate()
     {
         // Runs once per frame after Update. It releases cooldowns for directions that were let go

@@ -72,13 +72,13 @@ public class OnlineLobbyPanel : MonoBehaviour {
 		if (IsVisible) {
 			AvatarsManager.Instance.SetAvatarBorderColor(pId, state ? BorderColorType.Green : BorderColorType.Red);
 		}
-		if (playerId == PlayerID.m_0 && state) {
+		if (playerId == PlayerID.One && state) {
 			MultiplayerManager.Instance.OnLocalPlayerReady();
 		}
 	}
 
 	public bool IsLocalPlayerReady() {
-		return playerPanel [(int)PlayerID.m_0].IsReady;
+		return playerPanel [(int)PlayerID.One].IsReady;
 	}
 
 	public bool IsPlayerReady(int playerId) {
@@ -86,14 +86,14 @@ public class OnlineLobbyPanel : MonoBehaviour {
 	}
 
 	public void SetPlayNowState(bool state){
-		if(playerPanel[(int)PlayerID.m_0].IsPlayNow){
+		if(playerPanel[(int)PlayerID.One].IsPlayNow){
 			return;
 		}
-		playerPanel [(int)PlayerID.m_0].SetPlayNowState(state);
+		playerPanel [(int)PlayerID.One].SetPlayNowState(state);
 	}
 
 	public void SetPlayNowEnabledState(bool state){
-		playerPanel [(int)PlayerID.m_0].SetPlayNowEnabledState(state);
+		playerPanel [(int)PlayerID.One].SetPlayNowEnabledState(state);
 	}
 
 	public void UpdatePlayerCharID(int playerId, int charId){

@@ -45,9 +45,9 @@ public class PCMenuButtons : MonoBehaviour
 
     void Update()
     {
-        if (GUIManager.Instance.StateGame != StateGame.MainMenu ||
+        if (GUIManager.Instance.StateGame != StateGame.inMenu ||
             !GameManager.Instance.IsInputEnabled ||
-            GUIManager.Instance.StateMenu != StateMenu.none ||
+            GUIManager.Instance.StateMenu != StateMenu.inMain ||
             StatusBarPanel.Instance.IsVisible())
             return;
 

@@ -65,7 +65,7 @@ public class PausePopupPanel : MonoBehaviour
 		if (GameManager.Instance.IsInputEnabled && 
 			isVisible && 
 			GUIManager.Instance.StateGame == StateGame.isPause &&
-			S.GameMode == GameModeType.Revenge)
+			S.GameMode == GameMode.Single)
 		{
 			HandleInput();
 		}

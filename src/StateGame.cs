@@ -48,5 +48,7 @@ public enum StateGame
 		/// <summary>
 		/// Попап висит
 		/// </summary>
-		isLock = 15
+		isLock = 15,
+
+		isNoInputFromUser
 }
