@@ -59,6 +59,21 @@ public class PausePopupPanel : MonoBehaviour
 		Hide();
 		GUIManager.Instance.pauseManager.PressButtonHome();
 	}
+
+	// Leaves the game for the main menu from any mode; online it also leaves the match and the lobby.
+	public void PressButtonHome()
+	{
+		if (S.GameMode == GameMode.Online)
+		{
+			MultiplayerManager.Instance.ExitFromGame();
+			MultiplayerManager.Instance.LeaveLobby(true);
+		}
+
+		GameManager.Instance.HideGameOver();
+		GameManager.Instance.OnGameOverHide();
+		AudioManager.Instance.ResetMusicPitch();
+		GUIManager.Instance.ShowMenu(true);
+	}
 	
 	void Update()
 	{

@@ -22,17 +22,12 @@ namespace SharpNeat.Utility
 
         public int Next(int upperBound)
         {
-            return (int)(NextDouble() * upperBound);
+            return (int)((NextUInt() & 0x7FFFFFFF) * (1.0 / 2147483648.0) * upperBound);
         }
 
         public int Next(int lowerBound, int upperBound)
         {
             return lowerBound + Next(upperBound - lowerBound);
-        }
-
-        public double NextDouble()
-        {
-            return (NextUInt() & 0x7FFFFFFF) * (1.0 / 2147483648.0);
         }
     }
 }

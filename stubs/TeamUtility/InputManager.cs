@@ -1,4 +1,5 @@
 // Stand-in of the TeamUtility input manager: the default keyboard set, read through the engine stand-in's Input.
+// Built into the game's assembly, beside the TeamUtility sources in src/TeamUtility that it shares types with.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,30 +7,30 @@ namespace TeamUtility.IO
 {
     public static class InputManager
     {
-        // Per player (the game's PlayerID: One 0, Two 1, Four 3): negative and positive keys of each axis.
-        static readonly Dictionary<int, Dictionary<string, KeyCode[]>> axes = new Dictionary<int, Dictionary<string, KeyCode[]>>
+        // Per player: negative and positive keys of each axis.
+        static readonly Dictionary<PlayerID, Dictionary<string, KeyCode[]>> axes = new Dictionary<PlayerID, Dictionary<string, KeyCode[]>>
         {
-            { 0, new Dictionary<string, KeyCode[]> { { "Horizontal", new[] { KeyCode.A, KeyCode.D } }, { "Vertical", new[] { KeyCode.S, KeyCode.W } } } },
-            { 1, new Dictionary<string, KeyCode[]> { { "Horizontal", new[] { KeyCode.LeftArrow, KeyCode.RightArrow } }, { "Vertical", new[] { KeyCode.DownArrow, KeyCode.UpArrow } } } },
-            { 3, new Dictionary<string, KeyCode[]> { { "Horizontal", new[] { KeyCode.LeftArrow, KeyCode.RightArrow } }, { "Vertical", new[] { KeyCode.DownArrow, KeyCode.UpArrow } } } },
+            { PlayerID.One, new Dictionary<string, KeyCode[]> { { "Horizontal", new[] { KeyCode.A, KeyCode.D } }, { "Vertical", new[] { KeyCode.S, KeyCode.W } } } },
+            { PlayerID.Two, new Dictionary<string, KeyCode[]> { { "Horizontal", new[] { KeyCode.LeftArrow, KeyCode.RightArrow } }, { "Vertical", new[] { KeyCode.DownArrow, KeyCode.UpArrow } } } },
+            { PlayerID.Four, new Dictionary<string, KeyCode[]> { { "Horizontal", new[] { KeyCode.LeftArrow, KeyCode.RightArrow } }, { "Vertical", new[] { KeyCode.DownArrow, KeyCode.UpArrow } } } },
         };
 
         static readonly Dictionary<string, KeyCode> buttons = new Dictionary<string, KeyCode> { { "Submit", KeyCode.Return }, { "Cancel", KeyCode.Escape } };
 
-        public static float GetAxis(string name, System.Enum playerID)
+        public static float GetAxis(string name, PlayerID playerID)
         {
             Dictionary<string, KeyCode[]> set;
             KeyCode[] keys;
-            if (!axes.TryGetValue(System.Convert.ToInt32(playerID), out set) || !set.TryGetValue(name, out keys))
+            if (!axes.TryGetValue(playerID, out set) || !set.TryGetValue(name, out keys))
                 return 0f;
             return (Input.GetKey(keys[1]) ? 1f : 0f) - (Input.GetKey(keys[0]) ? 1f : 0f);
         }
 
         // The menu player (Four) holds Submit and Cancel.
-        public static bool GetButtonUp(string name, System.Enum playerID)
+        public static bool GetButtonUp(string name, PlayerID playerID)
         {
             KeyCode key;
-            return System.Convert.ToInt32(playerID) == 3 && buttons.TryGetValue(name, out key) && Input.GetKeyUp(key);
+            return playerID == PlayerID.Four && buttons.TryGetValue(name, out key) && Input.GetKeyUp(key);
         }
     }
 
