@@ -50,7 +50,7 @@ public interface IPlatform
     void ProgressAchievement(AchievementID achievement, uint currProgress, uint maxProgress);
 
 	// Leaderboards
-    void ReportScore(LeaderboardID leaderboard, int score, int[] data, bool forceUpdate = false);
+    void ReportScore(LeaderboardID leaderboard, int score, int[] data = null, bool forceUpdate = false);
 
     // Overlay
     void ShowAchievements();

@@ -133,6 +133,10 @@ public class LobbyManager : INetworkReceiver
 				multiplayerManager.UpdateSeed(seed);
 			}
 			multiplayerManager.OnLobbyPlayNow(steamNetwork.GetLobbyData(LobbyDataKey.PlayNow.ToString()) == true.ToString());
+			if (!multiplayerManager.ImLobbyOwner)
+			{
+				multiplayerManager.SetLobbyMemberLimit(steamNetwork.GetLobbyMemberMaxCount(), true);
+			}
 			return;
 		}
 
@@ -148,6 +152,8 @@ public class LobbyManager : INetworkReceiver
 		if (member.ready)
 		{
 			multiplayerManager.LobbyMemberIsReady(member.playerId);
+			// Before this frame's packets: the owner may have sent Connect already.
+			multiplayerManager.CheckAllPlayersReady();
 		}
 	}
 

@@ -222,11 +222,13 @@ public static class LobbyMembersManager
 		connectedMembers.Remove(steamId);
 	}
 
+	// The player keeps its board until the next start and holds nobody back meanwhile.
 	public static void OnMemberLeftInGame(LobbyMember member, ulong steamId)
 	{
 		if (member != null)
 		{
 			LeftMembers[steamId] = new LobbyMember(member);
+			member.ready = true;
 		}
 	}
 

@@ -55,14 +55,15 @@ public class SettingsManager : MonoBehaviour
 
 	public void HideApplyPanel()
 	{
-		if(isApplyVisible) {
-			GUIManager.Instance.PlayAudioTapButton();
-			InputHandlerManager.Instance.SetSelectedGameObject(resetButton);
+		if(!isApplyVisible) {
+			return;
 		}
 
 		isApplyVisible = false;
+		GUIManager.Instance.PlayAudioTapButton();
 		animatorApplyPanel.ResetTrigger("show_popup");
 		animatorApplyPanel.SetTrigger("hide_popup");
+		InputHandlerManager.Instance.SetSelectedGameObject(resetButton);
 	}
 
 	public void OnApply()

@@ -117,6 +117,7 @@ public class SingleEndPanel : MonoBehaviour
 		{
 			S.bestTimeGameplay = bestTime;
             int bestTimeInMiliseconds = (int)bestTime;
+            MyPlayerPrefs.SetInt("btg", bestTimeInMiliseconds);
 			Platform.Current.ReportScore(LeaderboardID.BestTime, bestTimeInMiliseconds);
 		}
         thisAnimator.ResetTrigger("hide_popup");

@@ -226,6 +226,16 @@ namespace Steamworks
 			return ChangeMine(steamIDLobby, l => { l.Limit = cMaxMembers; return true; });
 		}
 
+		public static bool SetLobbyType(CSteamID steamIDLobby, ELobbyType eLobbyType)
+		{
+			return ChangeMine(steamIDLobby, l => { l.Type = (int)eLobbyType; return true; });
+		}
+
+		public static bool SetLobbyJoinable(CSteamID steamIDLobby, bool bLobbyJoinable)
+		{
+			return ChangeMine(steamIDLobby, l => { l.Joinable = bLobbyJoinable; return true; });
+		}
+
 		public static int GetLobbyMemberLimit(CSteamID steamIDLobby)
 		{
 			Lobby l = Load(steamIDLobby);

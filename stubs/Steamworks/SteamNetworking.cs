@@ -19,7 +19,8 @@ namespace Steamworks
 		internal static void ClearInbox()
 		{
 			if (Directory.Exists(Inbox(StandIn.Me)))
-				Directory.Delete(Inbox(StandIn.Me), true);
+				foreach (string file in Directory.GetFiles(Inbox(StandIn.Me)))
+					StandIn.Delete(file);
 		}
 
 		// Sending opens the session from this side; a peer whose game is not running gets a P2PSessionConnectFail_t.

@@ -219,17 +219,11 @@ namespace Steamworks
 			return CallResult<LeaderboardScoreUploaded_t>.Post(result);
 		}
 
-		// Global: ranks nRangeStart..nRangeEnd; around the user: that many ranks before and after; friends: everyone sharing the folder.
+		// Global: ranks nRangeStart..nRangeEnd; friends: everyone sharing the folder, whatever the range.
 		public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
 		{
 			List<Entry> list = LoadBoard(BoardPath(hSteamLeaderboard));
-			if (eLeaderboardDataRequest == ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser)
-			{
-				Entry mine = list.Find(e => e.Id == StandIn.Me);
-				int at = mine == null ? 0 : mine.Rank;
-				list = list.Where(e => at > 0 && e.Rank >= at + nRangeStart && e.Rank <= at + nRangeEnd).ToList();
-			}
-			else if (eLeaderboardDataRequest == ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal)
+			if (eLeaderboardDataRequest == ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal)
 				list = list.Where(e => e.Rank >= nRangeStart && e.Rank <= nRangeEnd).ToList();
 			downloads[++lastDownload] = list;
 			return CallResult<LeaderboardScoresDownloaded_t>.Post(new LeaderboardScoresDownloaded_t

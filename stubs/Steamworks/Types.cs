@@ -8,7 +8,6 @@ namespace Steamworks
 		public CSteamID(ulong id) { m_SteamID = id; }
 		public bool IsValid() { return m_SteamID != 0; }
 		public static explicit operator CSteamID(ulong id) { return new CSteamID(id); }
-		public static explicit operator ulong(CSteamID id) { return id.m_SteamID; }
 		public static bool operator ==(CSteamID a, CSteamID b) { return a.m_SteamID == b.m_SteamID; }
 		public static bool operator !=(CSteamID a, CSteamID b) { return a.m_SteamID != b.m_SteamID; }
 		public bool Equals(CSteamID other) { return m_SteamID == other.m_SteamID; }
@@ -27,7 +26,6 @@ namespace Steamworks
 	{
 		public ulong m_GameID;
 		public CGameID(AppId_t appId) { m_GameID = appId.m_AppId; }
-		public override string ToString() { return m_GameID.ToString(); }
 	}
 
 	public struct SteamAPICall_t
@@ -48,13 +46,13 @@ namespace Steamworks
 		public SteamLeaderboardEntries_t(ulong value) { m_SteamLeaderboardEntries = value; }
 	}
 
-	public enum EResult { k_EResultOK = 1, k_EResultFail = 2 }
+	public enum EResult { k_EResultOK = 1 }
 
-	public enum ELobbyType { k_ELobbyTypePrivate = 0, k_ELobbyTypeFriendsOnly = 1, k_ELobbyTypePublic = 2, k_ELobbyTypeInvisible = 3 }
+	public enum ELobbyType { k_ELobbyTypeFriendsOnly = 1, k_ELobbyTypePublic = 2 }
 
-	public enum ELobbyComparison { k_ELobbyComparisonEqual = 0, k_ELobbyComparisonNotEqual = 3 }
+	public enum ELobbyComparison { k_ELobbyComparisonEqual = 0 }
 
-	public enum ELobbyDistanceFilter { k_ELobbyDistanceFilterClose, k_ELobbyDistanceFilterDefault, k_ELobbyDistanceFilterFar, k_ELobbyDistanceFilterWorldwide }
+	public enum ELobbyDistanceFilter { k_ELobbyDistanceFilterDefault = 1 }
 
 	public enum EChatRoomEnterResponse
 	{
@@ -62,7 +60,6 @@ namespace Steamworks
 		k_EChatRoomEnterResponseDoesntExist = 2,
 		k_EChatRoomEnterResponseNotAllowed = 3,
 		k_EChatRoomEnterResponseFull = 4,
-		k_EChatRoomEnterResponseError = 5,
 	}
 
 	[System.Flags]
@@ -75,9 +72,9 @@ namespace Steamworks
 
 	public enum EP2PSend { k_EP2PSendUnreliable = 0, k_EP2PSendReliable = 2 }
 
-	public enum EP2PSessionError { k_EP2PSessionErrorNone = 0, k_EP2PSessionErrorNotRunningApp = 1 }
+	public enum EP2PSessionError { k_EP2PSessionErrorNotRunningApp = 1 }
 
-	public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodNone, k_ELeaderboardUploadScoreMethodKeepBest, k_ELeaderboardUploadScoreMethodForceUpdate }
+	public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodKeepBest = 1, k_ELeaderboardUploadScoreMethodForceUpdate = 2 }
 
-	public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal, k_ELeaderboardDataRequestGlobalAroundUser, k_ELeaderboardDataRequestFriends }
+	public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal = 0, k_ELeaderboardDataRequestFriends = 2 }
 }

@@ -20,7 +20,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public static Camera main { get { return World.Live<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.tag == "MainCamera"); } }
+		public static Camera main { get { return World.Live<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.gameObject.tag == "MainCamera"); } }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public float orthographicSize { get; set; } = 5f;
 		public int pixelWidth { get { return (int)(1920 * rect.width); } }
@@ -66,9 +66,7 @@ namespace UnityEngine
 	{
 		internal bool playing;
 		internal double start;
-		internal float held, fired;
-		public string name { get; internal set; }
-		public float length { get; internal set; }
+		internal float held, fired, length;
 		public float time
 		{
 			get { return playing ? (float)(Time.now - start) : held; }
@@ -90,7 +88,7 @@ namespace UnityEngine
 			get
 			{
 				if (!states.TryGetValue(name, out AnimationState s))
-					states[name] = s = new AnimationState { name = name, length = clip != null && clip.name == name ? clip.length : 0f };
+					states[name] = s = new AnimationState { length = clip != null && clip.name == name ? clip.length : 0f };
 				return s;
 			}
 		}
@@ -115,8 +113,10 @@ namespace UnityEngine
 			foreach (AnimationState s in states.Values.Where(s => s.playing).ToList())
 			{
 				float now = s.time;
+				double begun = s.start;
 				foreach (var e in events.Where(e => e.seconds > s.fired && e.seconds <= now + 1e-6f).OrderBy(e => e.seconds).ToList())
-					if (isActiveAndEnabled && s.playing) gameObject.SendMessage(e.function);
+					if (isActiveAndEnabled && s.playing && s.start == begun) gameObject.SendMessage(e.function);
+				if (s.start != begun) continue;
 				s.fired = now;
 				if (now >= s.length) { s.playing = false; s.held = 0; }
 			}

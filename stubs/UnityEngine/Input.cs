@@ -68,19 +68,20 @@ namespace UnityEngine
 
 		static void ReadPiped()
 		{
-			int ch, last = 0;
-			while ((ch = Console.In.Read()) >= 0)
-			{
-				KeyCode c = Map((char)ch);
-				if (ch == 27 && Console.In.Peek() == '[')
+			System.IO.Stream input = Console.OpenStandardInput();
+			byte[] buf = new byte[256];
+			int n, last = 0;
+			while ((n = input.Read(buf, 0, buf.Length)) > 0)
+				for (int i = 0; i < n; last = buf[i++])
 				{
-					Console.In.Read();
-					int a = Console.In.Read();
-					c = a == 'A' ? KeyCode.UpArrow : a == 'B' ? KeyCode.DownArrow : a == 'C' ? KeyCode.RightArrow : a == 'D' ? KeyCode.LeftArrow : KeyCode.None;
+					KeyCode c = Map((char)buf[i]);
+					if (buf[i] == 27 && i + 2 < n && buf[i + 1] == '[')
+					{
+						int a = buf[i += 2];
+						c = a == 'A' ? KeyCode.UpArrow : a == 'B' ? KeyCode.DownArrow : a == 'C' ? KeyCode.RightArrow : a == 'D' ? KeyCode.LeftArrow : KeyCode.None;
+					}
+					if (c != KeyCode.None && !(buf[i] == '\n' && last == '\r')) PressKey(c);
 				}
-				if (c != KeyCode.None && !(ch == '\n' && last == '\r')) PressKey(c);
-				last = ch;
-			}
 		}
 
 		static KeyCode Map(char ch)

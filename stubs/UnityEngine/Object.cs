@@ -77,10 +77,10 @@ namespace UnityEngine
 		}
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
+			if (!activeInHierarchy) return;
 			bool found = false;
-			if (activeInHierarchy)
-				foreach (MonoBehaviour b in comps.OfType<MonoBehaviour>().ToList())
-					if (World.Method(b.GetType(), methodName) != null) { found = true; World.Call(b, methodName, value); }
+			foreach (MonoBehaviour b in comps.OfType<MonoBehaviour>().ToList())
+				if (World.Method(b.GetType(), methodName) != null) { found = true; World.Call(b, methodName, value); }
 			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 	}
@@ -92,9 +92,7 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -120,7 +118,7 @@ namespace UnityEngine
 		public void StopAllCoroutines() { World.Stop(this, c => true); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform up;
 		internal readonly List<Transform> kids = new List<Transform>();
@@ -141,7 +139,6 @@ namespace UnityEngine
 			if (worldPositionStays) position = pos;
 			World.SyncTree(go);
 		}
-		public IEnumerator GetEnumerator() { return kids.ToList().GetEnumerator(); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -17,9 +17,9 @@ namespace UnityEngine
 
 		public static void Step()
 		{
+			World.stepping = true;
 			SceneManagement.SceneManager.LoadPending();
 			Input.NextFrame();
-			World.stepping = true;
 			for (bool again = true; again;)
 			{
 				again = false;
@@ -30,14 +30,14 @@ namespace UnityEngine
 						if (World.Call(b, "Start") is IEnumerator e) b.StartCoroutine(e);
 					}
 			}
-			World.Message("Update");
+			List<MonoBehaviour> all = World.Behaviours();
+			World.Message(all, "Update");
 			World.Resume(false);
-			World.Message("LateUpdate");
+			World.Message(all, "LateUpdate");
 			World.Resume(true);
-			foreach (Animator a in World.Live<Animator>()) a.Tick();
-			foreach (Animation a in World.Live<Animation>()) a.Tick();
-			foreach (Object o in World.doomed.ToList()) World.Kill(o);
-			World.doomed.Clear();
+			foreach (Component c in World.objects.SelectMany(g => g.comps).Where(c => c is Animator || c is Animation).ToList())
+				if (c is Animator a) a.Tick(); else ((Animation)c).Tick();
+			for (; World.doomed.Count > 0; World.doomed.RemoveAt(0)) World.Kill(World.doomed[0]);
 			if (Application.quitting && !Application.quitSent)
 			{
 				Application.quitSent = true;
@@ -69,6 +69,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.pending = null;
 			Application.quitting = Application.quitSent = false;
 			Input.Clear();
+			Cursor.visible = true;
 			Time.now = 0;
 			Time.frameCount = 0;
 		}
@@ -102,9 +103,9 @@ namespace UnityEngine
 		internal static List<MonoBehaviour> Behaviours() { return objects.ToList().SelectMany(g => g.comps.OfType<MonoBehaviour>()).ToList(); }
 		internal static List<T> Live<T>() where T : Component { return objects.ToList().SelectMany(g => g.comps.OfType<T>()).ToList(); }
 
-		internal static void Message(string name)
+		internal static void Message(List<MonoBehaviour> all, string name)
 		{
-			foreach (MonoBehaviour b in Behaviours()) if (b.started && !b.dead && b.isActiveAndEnabled) Call(b, name);
+			foreach (MonoBehaviour b in all) if (b.started && !b.dead && b.isActiveAndEnabled) Call(b, name);
 		}
 
 		internal static IEnumerable<GameObject> Tree(GameObject g)
@@ -181,7 +182,7 @@ namespace UnityEngine
 				if (p.Key is Behaviour b) ((Behaviour)p.Value).enabled = b.enabled;
 				for (Type t = p.Key.GetType(); p.Key is Component && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if ((f.IsPublic || f.Name.StartsWith("<")) && !f.IsNotSerialized && !f.IsInitOnly)
+						if ((f.IsPublic || f.Name.StartsWith("<")) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
 						{
 							object v = f.GetValue(p.Key);
 							f.SetValue(p.Value, v is Object u && map.ContainsKey(u) ? map[u] : v);
@@ -315,7 +316,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		internal static bool quitting, quitSent;
-		public static int targetFrameRate { get; set; } = 60;
+		public static int targetFrameRate { get; set; } = -1;
 		public static void Quit() { quitting = true; }
 	}
 

@@ -5,10 +5,18 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
+	public struct Scene
+	{
+		public string name { get; internal set; }
+	}
+
+	public enum LoadSceneMode { Single, Additive }
+
 	public static class SceneManager
 	{
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static (string name, AsyncOperation op)? pending;
+		public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
 		public static void Register(string name, Action build) { scenes[name] = build; }
 
@@ -16,6 +24,7 @@ namespace UnityEngine.SceneManagement
 		{
 			foreach (GameObject g in World.objects.Where(g => g.transform.parent == null && !g.keep).ToList()) World.Kill(g);
 			World.Build(scenes[sceneName]);
+			sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName)

@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	public class UnityEvent
 	{
@@ -25,9 +26,11 @@ namespace UnityEngine.UI
 		public virtual Color color { get; set; } = Color.white;
 		public virtual Material material { get; set; } = new Material();
 		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
+		Coroutine fading;
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
 		{
-			if (isActiveAndEnabled && duration > 0) StartCoroutine(Fade(canvasRenderer.GetAlpha(), alpha, duration));
+			if (fading != null) StopCoroutine(fading);
+			if (isActiveAndEnabled && duration > 0) fading = StartCoroutine(Fade(canvasRenderer.GetAlpha(), alpha, duration));
 			else canvasRenderer.SetAlpha(alpha);
 		}
 		IEnumerator Fade(float from, float to, float duration)
