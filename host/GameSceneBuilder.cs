@@ -24,15 +24,7 @@ public static class GameSceneBuilder
 		audio.audioSourceMusic.clip = B.Clip("music");
 		audio.audioSourceMusic.loop = true;
 		audio.audioSourceSound = B.Add<AudioSource>("Sound", audio.transform);
-		audio.clipTapButton = B.Clip("tap_button");
-		audio.clipTapBonus = B.Clip("tap_bonus");
-		audio.clipTapHammerAnvil = B.Clip("hammer_anvil");
-		audio.clipTapBurnout = B.Clip("burnout");
-		audio.clipTapHammerSwing = B.Clip("hammer_swing");
-		audio.clipTapDiscardHeavymetal = B.Clip("discard_heavymetal");
-		audio.clipTapWrongMove = B.Clip("wrong_move");
-		audio.clipCount = B.Clip("count");
-		audio.clipCountGO = B.Clip("count_go");
+		foreach (var f in typeof(AudioManager).GetFields()) if (f.FieldType == typeof(AudioClip)) f.SetValue(audio, B.Clip(f.Name));
 
 		GameManager game = B.Go("GameManager").AddComponent<GameManager>();
 		game.avatarsSprite = new Sprite[SaveManager.MaxLevel];

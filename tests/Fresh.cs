@@ -28,13 +28,20 @@ static class Fresh
     /// <summary>True outside a fresh load: the caller's own method has then already run in one, and returns.</summary>
     public static bool Enter(Type type, [CallerMemberName] string method = null)
     {
-        if (AssemblyLoadContext.GetLoadContext(type.Assembly) is Context)
+        if (AssemblyLoadContext.GetLoadContext(type.Assembly) != AssemblyLoadContext.Default)
             return false;
+        Run(type, method);
+        return true;
+    }
+
+    /// <summary>Runs the public method of a new instance of the type in a fresh load.</summary>
+    public static void Run(Type type, string method, params object[] args)
+    {
         Context context = new Context();
         try
         {
             object test = Activator.CreateInstance(context.LoadFromAssemblyPath(type.Assembly.Location).GetType(type.FullName));
-            test.GetType().GetMethod(method).Invoke(test, null);
+            test.GetType().GetMethod(method).Invoke(test, args);
         }
         catch (TargetInvocationException e)
         {
@@ -44,6 +51,5 @@ static class Fresh
         {
             context.Unload();
         }
-        return true;
     }
 }

@@ -1,0 +1,54 @@
+// Plays the game as a player would: the host's scenes, frames stepped at once, keys pressed, the printed lines kept.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+static class Play
+{
+    public static StringWriter Screen;
+
+    public static string NewFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "blacksmith-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    /// <summary>Starts the game for the player in the Steam folder and waits until the main menu takes keys.</summary>
+    public static void Start(string user, string folder)
+    {
+        Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", folder);
+        Environment.SetEnvironmentVariable("STEAM_STANDIN_USER", user);
+        Screen = new StringWriter();
+        PlayerLoop.Output = Screen;
+        Scenes.Register();
+        SceneManager.LoadScene("splash_scene");
+        Seconds(8);
+    }
+
+    public static void Seconds(float seconds)
+    {
+        for (int i = 0; i < seconds * 60; i++)
+            PlayerLoop.Step();
+    }
+
+    public static void Key(KeyCode key, float seconds = 0.5f)
+    {
+        Input.PressKey(key);
+        Seconds(seconds);
+    }
+
+    /// <summary>The last line printed for the object, without its name, or null.</summary>
+    public static string Last(string who)
+    {
+        string line = Screen.ToString().Split('\n').Select(l => l.TrimEnd('\r')).LastOrDefault(l => l.StartsWith("[" + who + "] "));
+        return line == null ? null : line.Substring(who.Length + 3);
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+}
