@@ -174,12 +174,13 @@ public static class GameSceneBuilder
 		tutor.catchBlacksmithL30 = new[] { smith.handRight, smith.gloveRight, smith.pliers1 };
 		tutor.catchBlacksmithL40 = new[] { smith.pliers2 };
 
-		// The pause popup (after the boards, so that the Escape which resumes is not read again by a board): its clips show its buttons; Quit, which only the mouse reaches while paused, also answers Q.
+		// The pause popup (after the boards, so that the Escape which resumes is not read again by a board): its clips show its buttons; Resume and Quit, which only the mouse reaches while paused, also answer Enter and Q.
 		PausePopupPanel pause = gui.pauseManager = B.Add<PausePopupPanel>("Pause popup", menu.transform);
 		Transform pc = B.Go("Pause content", pause.transform, false).transform;
 		pause.gameObject.AddComponent<ClipContent>().content = new[] { pc.gameObject };
 		pause.animatorPanelPopupPause = B.Anim(pause.gameObject, ("show_popup", 0f, "ShowContent"), ("hide_popup", 0f, "HideContent"));
 		pause.playButton = B.Btn("Resume", pc, pause.OnButtoPlay);
+		pause.playButton.gameObject.AddComponent<KeyButton>().key = KeyCode.Return;
 		MyButton quit = B.Btn("Quit to menu", pc, pause.OnButtonQuit);
 		quit.gameObject.AddComponent<KeyButton>().key = KeyCode.Q;
 		B.Row(pause.playButton, quit);

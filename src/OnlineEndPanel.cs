@@ -187,7 +187,6 @@ public class OnlineEndPanel : MonoBehaviour
 		GUIManager.Instance.PlayAudioTapButton();
 		SetPlayerReady(0, true);
 		buttons[(int) ButtonType.Play].ButtonDisable();
-		InputHandlerManager.Instance.SetSelectedGameObject(buttons[(int) ButtonType.Quit]);
 	}
 
 	public void OnButtonRematch()
