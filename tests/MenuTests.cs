@@ -7,6 +7,7 @@ public class MenuTests
     public void Explore()
     {
         if (Fresh.Enter(GetType())) return;
+        try {
         Play.Start("alice", Play.NewFolder());
         Play.Screen.WriteLine("KEY Enter");
         Play.Key(KeyCode.Return, 3);
@@ -18,6 +19,8 @@ public class MenuTests
             Play.Key(c.StartsWith("B") ? KeyCode.D : KeyCode.A, 0.3f);
         }
         Play.Key(Play.Last("P1 Conveyor").StartsWith("B") ? KeyCode.A : KeyCode.D, 4);
+        } finally {
         System.IO.File.WriteAllText("/tmp/mt/out.txt", Play.Screen.ToString());
+        }
     }
 }
