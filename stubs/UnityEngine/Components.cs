@@ -27,7 +27,7 @@ namespace UnityEngine
 		public int pixelHeight { get { return (int)(1080 * rect.height); } }
 	}
 
-	// Plays no clips: a trigger or a state prints a line and, after the host's event times, sends the events' messages.
+	// Plays no clips: a trigger or a state prints a line and, after the host's event times, sends the events' messages; the clip it leaves sends no more.
 	public class Animator : Behaviour
 	{
 		readonly List<(string name, float seconds, string function)> events = new List<(string, float, string)>();
@@ -43,6 +43,7 @@ namespace UnityEngine
 		{
 			if (!isActiveAndEnabled) return;
 			PlayerLoop.Print(this.name, what + " " + name);
+			pending.Clear();
 			foreach (var e in events) if (e.name == name) pending.Add((Time.now + e.seconds, e.function));
 		}
 
