@@ -456,14 +456,14 @@ public class BlacksmithManager : MonoBehaviour
         canUpdate = true;
         canDie = true;
 
-        // Anvil
-        ResetAnvilHeatScale();
-
         counterClicksSweat = 0;
 
         // Backround:
         counterClicksGameplay = 0;
         currentLevel = 0;
+
+        // Anvil
+        ResetAnvilHeatScale();
         currentBackgroundLevel = S.GetSelectedCharacter(GetPlayerID);
 
         counterStrokesGameplay = 0;

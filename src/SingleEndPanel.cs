@@ -209,7 +209,7 @@ public class SingleEndPanel : MonoBehaviour
                 if (S.bestCounterStrokesGameplay - score < bestUpdate)
                     textBestScoreQuantity.text = score.ToString();
 
-                bestUpdate = S.bestCounterStrokesGameplay - score;
+                bestUpdate = Mathf.Min(bestUpdate, S.bestCounterStrokesGameplay - score);
             }
 
             textScoreQuantity.text = score.ToString();

@@ -5,17 +5,6 @@ public class MenuTests
 {
     static void Keys(params KeyCode[] keys) { foreach (KeyCode k in keys) Play.Key(k); }
 
-    // A single game from the menu's Play: the tutorial skipped, the right tool on the coming boxes at a quick pace, then the wrong one.
-    static void PlaySingle(int hits)
-    {
-        Play.Key(KeyCode.Return, 3);
-        Play.Key(KeyCode.X, 1);
-        MoveBox m = GameManager.Instance.playerManager[0].moveBox;
-        for (int i = 0, first = m.indexFirstBox; i <= hits; i++)
-            Play.Key((m.lista[(first + i) % m.lista.Count].GetTypeBox() == BoxType.blue) == (i < hits) ? KeyCode.D : KeyCode.A, 0.15f);
-        Play.Seconds(3);
-    }
-
     static string Dress(BlacksmithCostumes c) { return c.groupSprite.torso.sprite.name; }
 
     static string Selected { get { return InputHandlerManager.Instance.LastSelected.name; } }
@@ -47,7 +36,7 @@ public class MenuTests
 
         // A level-up in a game flags the new character until the shop, opened from the end panel, has shown it.
         Keys(KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.UpArrow);
-        PlaySingle(10);
+        Play.SingleGame(10);
         Assert.True(Play.Find<ShopManager>().newCharacterInfo.activeSelf);
         Keys(KeyCode.RightArrow, KeyCode.Return, KeyCode.RightArrow);
         Assert.Equal("NEW", Play.Last("Shop character state"));
@@ -135,7 +124,7 @@ public class MenuTests
         SaveManager.SetULongValue(ULongKeys.TotalWins, 2);
         SaveManager.SetULongValue(ULongKeys.TotalMultiPlays, 3);
         SaveManager.SetFloatValue(FloatKeys.Exp, 250);
-        PlaySingle(5);
+        Play.SingleGame(5);
         string best = Play.Last("End best score");
         Keys(KeyCode.LeftArrow, KeyCode.Return);
         Assert.Equal("trigger show_popup", Play.Last("Statistics popup"));
@@ -145,8 +134,58 @@ public class MenuTests
         Keys(KeyCode.Escape);
         Assert.Equal("trigger hide_popup", Play.Last("Statistics popup"));
         Assert.Equal("End statistics", Selected);
+        Keys(KeyCode.Escape);
+        Play.Seconds(1);
+        Keys(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
+        Assert.Equal("trigger show_popup", Play.Last("Statistics popup"));
+        Assert.Equal("1", Play.Last("Plays"));
+        Keys(KeyCode.Escape);
+        Assert.Equal("trigger hide_popup", Play.Last("Statistics popup"));
+        Assert.Equal("Statistics", Selected);
         } finally {
         System.IO.File.WriteAllText("/tmp/mt/out.txt", Play.Screen.ToString());
         }
+    }
+
+    [Fact]
+    public void AchievementsAndLeaderboardsOpenTheOverlay()
+    {
+        if (Fresh.Enter(GetType())) return;
+        System.IO.TextWriter console = System.Console.Out;
+        try {
+        Play.Start("alice", Play.NewFolder());
+        System.Console.SetOut(Play.Screen);
+        Keys(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
+        Assert.Equal("Achievements", Play.Last("Steam overlay"));
+        Assert.Contains("  DoubleHIT: locked", Play.Screen.ToString());
+        Keys(KeyCode.RightArrow, KeyCode.Return);
+        Assert.Equal(2, Play.Screen.ToString().Split("[Steam overlay] Achievements").Length - 1);
+        Assert.Equal(2 * (int)AchievementID.Count, Play.Screen.ToString().Split(": locked").Length - 1);
+        } finally {
+        System.Console.SetOut(console);
+        System.IO.File.WriteAllText("/tmp/mt/out.txt", Play.Screen.ToString());
+        }
+    }
+
+    [Fact]
+    public void ExitQuitsAndSaves()
+    {
+        string folder = Play.NewFolder();
+        Fresh.Run(GetType(), nameof(Exit), folder);
+        Fresh.Run(GetType(), nameof(Launches), folder, 2);
+    }
+
+    public void Exit(string folder)
+    {
+        Play.Start("alice", folder);
+        string online = System.IO.Directory.GetFiles(folder, "online", System.IO.SearchOption.AllDirectories)[0];
+        Keys(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
+        Assert.False(System.IO.File.Exists(online));
+    }
+
+    public void Launches(string folder, int launches)
+    {
+        Play.Start("alice", folder);
+        Assert.Equal(launches, SaveManager.GetIntValue(IntKeys.LaunchTimes));
     }
 }

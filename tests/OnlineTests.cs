@@ -52,6 +52,12 @@ public class OnlineTests
     public static void Press(int key) { Input.PressKey((KeyCode)key); }
     public static string Seen(string who) { return Play.Last(who); }
     public static string All() { return Play.Screen.ToString(); }
+    public static void Mark(string s) { Play.Screen.WriteLine(s); }
+    public static void Hit(bool right)
+    {
+        MoveBox m = GameManager.Instance.playerManager[0].moveBox;
+        Input.PressKey((m.lista[m.indexFirstBox].GetTypeBox() == BoxType.blue) == right ? KeyCode.D : KeyCode.A);
+    }
     public static void Quit() { Application.Quit(); PlayerLoop.Step(); }
 #pragma warning restore xUnit1013
 
@@ -87,14 +93,14 @@ public class OnlineTests
         bob.Key(KeyCode.Return); Run(1f, bob);
         Key(KeyCode.DownArrow, 0.5f, bob);
         Key(KeyCode.Return, 8f, bob);
-        long t1 = w.ElapsedMilliseconds;
-        Run(10f, bob);
-        long t2 = w.ElapsedMilliseconds;
-        Run(10f);
-        long t3 = w.ElapsedMilliseconds;
-        for (int i = 0; i < 600; i++) bob.Step();
-        Play.Screen.WriteLine("---- " + t1 + " " + t2 + " " + t3 + " " + w.ElapsedMilliseconds);
-        File.WriteAllText("/tmp/ot/a.txt", Play.Screen.ToString() + "\n---- " + t0 + " " + t1);
+        for (int r = 0; r < 3; r++)
+        {
+            for (int i = 0; i < 5; i++) { Hit(true); Run(0.3f, bob); }
+            bob.Do(nameof(Hit), false); Run(8f, bob);
+            Play.Screen.WriteLine("---- next"); bob.Do(nameof(Mark), "---- next");
+            Key(KeyCode.Return, 0.5f, bob); bob.Key(KeyCode.Return); Run(6f, bob);
+        }
+        File.WriteAllText("/tmp/ot/a.txt", Play.Screen.ToString() + "\n---- " + t0 + " " + w.ElapsedMilliseconds);
         File.WriteAllText("/tmp/ot/b.txt", (string)bob.Do(nameof(All)));
         bob.Unload();
     }

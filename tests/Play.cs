@@ -51,4 +51,15 @@ static class Play
     {
         return UnityEngine.Object.FindObjectOfType<T>();
     }
+
+    /// <summary>Plays a single game from the menu's Play: the tutorial skipped, the right tool on the coming boxes every 0.15 s, then the wrong one, and waits for the end panel.</summary>
+    public static void SingleGame(int hits)
+    {
+        Key(KeyCode.Return, 3);
+        Key(KeyCode.X, 1);
+        MoveBox m = GameManager.Instance.playerManager[0].moveBox;
+        for (int i = 0, first = m.indexFirstBox; i <= hits; i++)
+            Key((m.lista[(first + i) % m.lista.Count].GetTypeBox() == BoxType.blue) == (i < hits) ? KeyCode.D : KeyCode.A, 0.15f);
+        Seconds(3);
+    }
 }

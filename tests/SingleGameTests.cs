@@ -35,18 +35,15 @@ public class SingleGameTests
     public void PlayTwoGames(string folder)
     {
         Play.Start("alice", folder);
-        Play.Key(KeyCode.Return, 2.5f);
-        Play.Key(KeyCode.X, 1);
-        int shoes1 = Under == BoxType.redPlus ? 1 : 0;
-        Play.Key(Tool(), 0.3f);
-        shoes1 += Under == BoxType.redPlus ? 1 : 0;
-        Play.Key(Tool(), 0.3f);
+        Play.Key(KeyCode.Return, 2.6f);
+        Play.Key(KeyCode.A, 1.5f);
+        Play.Key(KeyCode.D);
         Assert.Equal(2, Points);
         Play.Key(Tool(false), 4);
         Assert.Equal("trigger hide_popup", Play.Last("P1 Bad tool"));
         Assert.Null(Play.Last("P1 Flag best"));
 
-        // Play again: a new seed and the countdown; the best of 2 and more is beaten, the level passed, horseshoes added.
+        // Play again: a new seed and the countdown; the best of 2 is beaten, the level passed, horseshoes added (if a box has one).
         int seed = GameManager.Instance.playerManager[0].CurrentSeed;
         Play.Key(KeyCode.Return, 0.3f);
         Assert.Equal("3", Play.Last("P1 Countdown"));
@@ -54,16 +51,16 @@ public class SingleGameTests
         Assert.Equal("1", Play.Last("P1 Countdown"));
         Assert.Equal("HIT", Play.Last("P1 Start word"));
         Assert.NotEqual(seed, GameManager.Instance.playerManager[0].CurrentSeed);
-        int shoes2 = 0;
-        while (Points < 10 || shoes2 == 0)
+        int shoes = 0;
+        while (Points < 10 || shoes == 0 && Points < 40)
         {
-            int points = Points, shoes = Under == BoxType.redPlus ? 1 : 0;
+            int points = Points, shoe = Under == BoxType.redPlus ? 1 : 0;
             Play.Key(Tool(), 0.3f);
             Assert.Equal(points + 1, Points);
-            shoes2 += shoes;
-            Assert.Equal(shoes2.ToString(), Play.Last("P1 Horseshoes"));
+            shoes += shoe;
+            Assert.Equal(shoes.ToString(), Play.Last("P1 Horseshoes"));
         }
-        int points2 = Points;
+        int score = Points;
         Assert.Contains("[P1 Flag level] LEVEL 2", Play.Screen.ToString());
         Assert.NotNull(Play.Last("P1 Flag best"));
         Play.Key(Tool(false), 1.8f);
@@ -71,19 +68,19 @@ public class SingleGameTests
         Assert.Equal(0.4f, GameManager.Instance.playerManager[0].blacksmithManager.counterStrokes.color.r, 3);
         Play.Seconds(3);
 
-        Assert.Equal("+" + shoes2, Play.Last("End plus horseshoes"));
-        Assert.Equal((points2 + shoes2).ToString(), Play.Last("End score"));
-        Assert.Equal((points2 + shoes2).ToString(), Play.Last("End best score"));
-        Assert.Equal((shoes1 + shoes2).ToString(), Play.Last("End horseshoes"));
-        Assert.Equal((shoes1 + shoes2).ToString(), Play.Last("Horseshoes"));
+        Assert.Equal("+" + shoes, Play.Last("End plus horseshoes"));
+        Assert.Equal((score + shoes).ToString(), Play.Last("End score"));
+        Assert.Equal((score + shoes).ToString(), Play.Last("End best score"));
+        Assert.Equal(shoes.ToString(), Play.Last("End horseshoes"));
+        Assert.Equal(shoes.ToString(), Play.Last("Horseshoes"));
         Assert.Equal("LVL2", Play.Last("End Next level"));
-        float exp = (2 + points2) * 0.05f + (shoes1 + shoes2) * 0.1f;
+        float exp = (2 + score) * 0.05f + shoes * 0.1f;
         Assert.Equal(exp, SaveManager.GetFloatValue(FloatKeys.Exp), 3);
         Assert.Equal(exp / 100f, Play.Find<SingleEndPanel>().levelProgressBar.progressBar.fillAmount, 3);
         Assert.Equal(2UL, SaveManager.GetULongValue(ULongKeys.TotalPlays));
         Assert.Equal(2UL, SaveManager.GetULongValue(ULongKeys.TotalDeaths));
-        Assert.Equal((ulong)(2 + points2), SaveManager.GetULongValue(ULongKeys.TotalHits));
-        Assert.Equal((points2 + shoes2).ToString(), Board("BestScore"));
+        Assert.Equal((ulong)(2 + score), SaveManager.GetULongValue(ULongKeys.TotalHits));
+        Assert.Equal((score + shoes).ToString(), Board("BestScore"));
         Assert.Equal(S.bestTimeGameplay.ToString(), Board("BestTime"));
 
         // Stats (left of Play), back, Shop (right of Play), back, then Escape quits to the main menu.

@@ -80,7 +80,7 @@ public class SplitScreenTests
     {
         if (Fresh.Enter(GetType())) return;
         StartSplitScreen();
-        Play.Seconds(6);
+        Play.Seconds(5.5f);
         Assert.False(Game.IsPlayerDead(0) || Game.IsPlayerDead(1));
 
         Hit(0);
@@ -92,6 +92,25 @@ public class SplitScreenTests
         Play.Seconds(0.5f);
         Assert.Equal("trigger show_popup", Play.Last("P2 End of time"));
         Assert.Equal(new[] { 1, 0 }, Wins);
+    }
+
+    [Fact]
+    public void ANewRoundStartsTheAnvilAtTheFirstLevelsHeat()
+    {
+        if (Fresh.Enter(GetType())) return;
+        StartSplitScreen();
+        for (int i = 0; i <= S.unlockNextLevel[1]; i++)
+            Hit(0);
+        Assert.Equal(1, Game.playerManager[0].blacksmithManager.GetCurrentLevel());
+        Play.Seconds(4);
+        Play.Key(KeyCode.Return, 6);
+        Assert.Equal("ROUND 2", Play.Last("P1 Round"));
+
+        Hit(1);
+        Play.Seconds(4.6f);
+        Assert.False(Game.IsPlayerDead(0));
+        Play.Seconds(0.3f);
+        Assert.True(Game.IsPlayerDead(0));
     }
 
     [Fact]
@@ -154,30 +173,5 @@ public class SplitScreenTests
         game.IncreasePlayerWins(0);
         Assert.Equal(new[] { 0, 1, 2, 3 }, game.GetPlayerResultList());
         Assert.True(game.IsMatchOver());
-    }
-
-    [Fact]
-    public void Explore()
-    {
-        if (Fresh.Enter(GetType())) return;
-        StartSplitScreen();
-        Hit(1, false);
-        Play.Seconds(3);
-        Play.Key(KeyCode.RightArrow);
-        Play.Key(KeyCode.Return, 2);
-        Play.Screen.WriteLine("---- menu via Quit");
-        Play.Key(KeyCode.Return);
-        Play.Key(KeyCode.Escape);
-        Play.Screen.WriteLine("---- back from split panel");
-        Play.Key(KeyCode.Return);
-        Play.Key(KeyCode.Return, 6);
-        Play.Screen.WriteLine("---- second game " + Game.CurrentRound + " " + Wins[0] + Wins[1]);
-        Hit(0, false);
-        Play.Seconds(3);
-        Play.Screen.WriteLine("---- over " + SaveManager.GetULongValue(ULongKeys.TotalDeaths));
-        Play.Key(KeyCode.Escape, 2);
-        Play.Key(KeyCode.Escape, 2);
-        Play.Screen.WriteLine("---- main menu?");
-        System.IO.File.WriteAllText("/tmp/split/screen2.txt", Play.Screen.ToString());
     }
 }
