@@ -152,8 +152,6 @@ public class LobbyManager : INetworkReceiver
 		if (member.ready)
 		{
 			multiplayerManager.LobbyMemberIsReady(member.playerId);
-			// Before this frame's packets: the owner may have sent Connect already.
-			multiplayerManager.CheckAllPlayersReady();
 		}
 	}
 

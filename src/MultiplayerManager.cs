@@ -351,7 +351,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 					allReady = false;
 				}
 
-				ChangePlayerReadyState(playerId, allReady);
+				ChangePlayerReadyState(playerId, member.ready);
 			}
 		}
 
@@ -780,6 +780,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 				}
 				else
 				{
+					OnConnecting();
 					ClientState = ClientState.Connected;
 					OnNewGame();
 					P2PManager.SendP2PPacket(new BaseServerMessage(GameNetworkMessage.Ping), SteamIdRemote);

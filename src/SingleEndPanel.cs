@@ -82,7 +82,7 @@ public class SingleEndPanel : MonoBehaviour
 
 			Platform.Current.UnlockAchievement(AchievementID.PreciseSmith);
 		}
-		if(S.bestCounterStrokesGameplay < totalPoints)
+		if(S.bestCounterStrokesGameplay <= totalPoints)
 		{
 			bestUpdate = totalPoints - S.bestCounterStrokesGameplay;
 			S.bestCounterStrokesGameplay = totalPoints;

@@ -3,7 +3,7 @@ using Xunit;
 
 public class MenuTests
 {
-    static void Keys(params KeyCode[] keys) { foreach (KeyCode k in keys) Play.Key(k); }
+    internal static void Keys(params KeyCode[] keys) { foreach (KeyCode k in keys) Play.Key(k); }
 
     static string Dress(BlacksmithCostumes c) { return c.groupSprite.torso.sprite.name; }
 
@@ -20,7 +20,6 @@ public class MenuTests
 #pragma warning disable xUnit1013
     public void PickInTheShop(string folder)
     {
-        try {
         Play.Start("alice", folder);
         SaveManager.SetFloatValue(FloatKeys.Exp, 99.5f);
         Keys(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return);
@@ -50,9 +49,6 @@ public class MenuTests
         Assert.Equal("Costumes/GhostSmith/torso", Dress(GameManager.Instance.playerManager[0].blacksmithCostumes));
         Application.Quit();
         Play.Seconds(0.1f);
-        } finally {
-        System.IO.File.WriteAllText("/tmp/mt/out.txt", Play.Screen.ToString());
-        }
     }
 
     public void PickKept(string folder)
@@ -73,7 +69,6 @@ public class MenuTests
 
     public void ChangeSettings(string folder)
     {
-        try {
         Play.Start("alice", folder);
         SaveManager.UpdateStat(StatisticID.TotalPlays, 3);
         SaveManager.UpdateStat(StatisticID.TotalHits, 40);
@@ -101,9 +96,6 @@ public class MenuTests
         Assert.Equal("Settings", Selected);
         Application.Quit();
         Play.Seconds(0.1f);
-        } finally {
-        System.IO.File.WriteAllText("/tmp/mt/out.txt", Play.Screen.ToString());
-        }
     }
 
     public void SettingsKept(string folder)
@@ -119,7 +111,6 @@ public class MenuTests
     public void StatisticsShowTheSave()
     {
         if (Fresh.Enter(GetType())) return;
-        try {
         Play.Start("alice", Play.NewFolder());
         SaveManager.SetULongValue(ULongKeys.TotalWins, 2);
         SaveManager.SetULongValue(ULongKeys.TotalMultiPlays, 3);
@@ -142,28 +133,19 @@ public class MenuTests
         Keys(KeyCode.Escape);
         Assert.Equal("trigger hide_popup", Play.Last("Statistics popup"));
         Assert.Equal("Statistics", Selected);
-        } finally {
-        System.IO.File.WriteAllText("/tmp/mt/out.txt", Play.Screen.ToString());
-        }
     }
 
     [Fact]
     public void AchievementsAndLeaderboardsOpenTheOverlay()
     {
         if (Fresh.Enter(GetType())) return;
-        System.IO.TextWriter console = System.Console.Out;
-        try {
         Play.Start("alice", Play.NewFolder());
-        System.Console.SetOut(Play.Screen);
-        Keys(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return);
-        Assert.Equal("Achievements", Play.Last("Steam overlay"));
-        Assert.Contains("  DoubleHIT: locked", Play.Screen.ToString());
-        Keys(KeyCode.RightArrow, KeyCode.Return);
-        Assert.Equal(2, Play.Screen.ToString().Split("[Steam overlay] Achievements").Length - 1);
-        Assert.Equal(2 * (int)AchievementID.Count, Play.Screen.ToString().Split(": locked").Length - 1);
-        } finally {
-        System.Console.SetOut(console);
-        System.IO.File.WriteAllText("/tmp/mt/out.txt", Play.Screen.ToString());
+        string achievements = SteamServicesTests.Overlay(SteamServicesTests.ToAchievements);
+        string leaderboards = SteamServicesTests.Overlay(KeyCode.RightArrow, KeyCode.Return);
+        foreach (string overlay in new[] { achievements, leaderboards })
+        {
+            Assert.Contains("[Steam overlay] Achievements\n  BarbarianSmith: locked\n", overlay);
+            Assert.Equal((int)AchievementID.Count, overlay.Split(": locked").Length - 1);
         }
     }
 
@@ -172,7 +154,7 @@ public class MenuTests
     {
         string folder = Play.NewFolder();
         Fresh.Run(GetType(), nameof(Exit), folder);
-        Fresh.Run(GetType(), nameof(Launches), folder, 2);
+        Fresh.Run(typeof(StartTests), nameof(StartTests.StartAs), "alice", folder, 2);
     }
 
     public void Exit(string folder)
@@ -181,11 +163,5 @@ public class MenuTests
         string online = System.IO.Directory.GetFiles(folder, "online", System.IO.SearchOption.AllDirectories)[0];
         Keys(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return);
         Assert.False(System.IO.File.Exists(online));
-    }
-
-    public void Launches(string folder, int launches)
-    {
-        Play.Start("alice", folder);
-        Assert.Equal(launches, SaveManager.GetIntValue(IntKeys.LaunchTimes));
     }
 }

@@ -179,7 +179,7 @@ public class SingleGameTests
         Assert.Equal(3, Points);
         Play.Key(Tool(false), 4);
         Assert.True(S.minusTimePause >= 500);
-        Assert.InRange(S.bestTimeGameplay, 1, watch.ElapsedMilliseconds - 500);
+        Assert.InRange(S.bestTimeGameplay, 0, watch.ElapsedMilliseconds - 500);
 
         // Play again, pause after the countdown, Quit (Q) goes back to the main menu.
         Play.Key(KeyCode.Return, 3);

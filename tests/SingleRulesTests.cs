@@ -170,5 +170,11 @@ public class SingleRulesTests
         Assert.Equal(25, S.bestCounterStrokesGameplay);
         Assert.Equal("MAX", Play.Last("End Next level"));
         Assert.Equal(1300f, SaveManager.GetFloatValue(FloatKeys.Exp));
+
+        // A best beaten in the game itself, without horseshoes, is saved too.
+        GameManager.Instance.SetPlayerPoints(0, 30);
+        GameManager.Instance.CheckBestFlag(0);
+        end.PrepareData(30, 0);
+        Assert.Equal(30, MyPlayerPrefs.GetInt("bcsg", 0));
     }
 }
