@@ -865,7 +865,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 			}
 
 			AvatarsManager.Instance.UpdateAvatarRank(0, rank);
-			AvatarsManager.Instance.UpdateAvatarRank(0, skill);
+			AvatarsManager.Instance.avatars[0].RefreshSkill(skill);
 		}
 	}
 

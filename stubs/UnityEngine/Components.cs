@@ -4,18 +4,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public class Renderer : Component
+	public class SpriteRenderer : Component
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; } = new Material();
 		public string sortingLayerName { get; set; } = "Default";
 		public Bounds bounds { get { return new Bounds(); } }
-	}
-
-	public class SpriteRenderer : Renderer
-	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class Camera : Behaviour
@@ -73,7 +68,7 @@ namespace UnityEngine
 			get { return playing ? (float)(Time.now - start) : held; }
 			set { held = value; start = Time.now - value; fired = value - 1e-6f; }
 		}
-		public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
+		public float normalizedTime { get { return length > 0 ? time / length : 0f; } }
 	}
 
 	// Legacy animation: the clip's time runs in game time; the host's events fire as the time passes them.
@@ -95,7 +90,6 @@ namespace UnityEngine
 		}
 
 		public void AddEvent(float seconds, string function) { events.Add((seconds, function)); }
-		public bool Play() { return Play(clip.name); }
 		public bool Play(string animation)
 		{
 			if (!isActiveAndEnabled) return false;
@@ -137,7 +131,6 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
 	}
 
 	public class CanvasRenderer : Component

@@ -7,9 +7,6 @@ namespace UnityEngine.EventSystems
 	public abstract class UIBehaviour : MonoBehaviour
 	{
 		protected virtual void Awake() { }
-		protected virtual void OnEnable() { }
-		protected virtual void OnDisable() { }
-		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 
 	public class EventSystem : UIBehaviour
@@ -31,8 +28,8 @@ namespace UnityEngine.EventSystems
 			ExecuteEvents.Execute(selected, data, ExecuteEvents.selectHandler);
 			selecting = false;
 		}
-		protected override void OnEnable() { base.OnEnable(); systems.Add(this); }
-		protected override void OnDisable() { systems.Remove(this); base.OnDisable(); }
+		void OnEnable() { systems.Add(this); }
+		void OnDisable() { systems.Remove(this); }
 	}
 
 	public class BaseEventData
@@ -42,18 +39,13 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-		public InputButton button { get; set; }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
-	public interface IEventSystemHandler { }
-	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+	public interface ISubmitHandler { void OnSubmit(BaseEventData eventData); }
+	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
+	public interface IDeselectHandler { void OnDeselect(BaseEventData eventData); }
 
 	public static class ExecuteEvents
 	{
@@ -63,7 +55,7 @@ namespace UnityEngine.EventSystems
 		public static readonly EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
 		public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
 
-		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)
 		{
 			if (target == null) return false;
 			List<T> handlers = target.comps.Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).OfType<T>().ToList();

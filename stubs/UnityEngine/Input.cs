@@ -7,12 +7,12 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		None = 0, Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		Joystick1Button0 = 350, Joystick1Button1, Joystick1Button2,
-		Joystick2Button0 = 370, Joystick2Button1, Joystick2Button2,
+		Joystick1Button0 = 350, Joystick1Button2 = 352,
+		Joystick2Button0 = 370, Joystick2Button2 = 372,
 	}
 
 	public static class Input
@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static bool GetMouseButtonDown(int button) { return false; }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return new Vector3(); } }
 		public static int touchCount { get { return 0; } }
 
 		internal static void StartReader()

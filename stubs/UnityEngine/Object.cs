@@ -14,11 +14,9 @@ namespace UnityEngine
 		static bool Gone(Object o) { return ReferenceEquals(o, null) || o.dead; }
 		public static bool operator ==(Object a, Object b) { return Gone(a) || Gone(b) ? Gone(a) && Gone(b) : ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return !Gone(o); }
 		public override bool Equals(object o) { return o is Object u ? this == u : o == null && dead; }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-		public static void Destroy(Object o) { World.Destroy(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject g = o as GameObject ?? (o as Component)?.gameObject;
@@ -28,8 +26,6 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)World.Find(typeof(T)); }
 		public static T Instantiate<T>(T original) where T : Object { return World.Clone(original); }
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public sealed class GameObject : Object
 	{
@@ -63,25 +59,20 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+				if (!comps.Any(r.m_Type0.IsInstanceOfType)) AddComponent(r.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			World.Sync(c);
 			return c;
 		}
 		public T GetComponent<T>() { return comps.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return comps.FirstOrDefault(type.IsInstanceOfType); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			return World.Tree(this).Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.comps.OfType<T>()).ToArray();
-		}
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessage(string methodName)
 		{
 			if (!activeInHierarchy) return;
 			bool found = false;
 			foreach (MonoBehaviour b in comps.OfType<MonoBehaviour>().ToList())
-				if (World.Method(b.GetType(), methodName) != null) { found = true; World.Call(b, methodName, value); }
-			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				if (World.Method(b.GetType(), methodName) != null) { found = true; World.Call(b, methodName); }
+			if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 	}
 
@@ -92,7 +83,7 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return World.Tree(go).Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.comps.OfType<T>()).ToArray(); }
 	}
 
 	public class Behaviour : Component
@@ -106,9 +97,9 @@ namespace UnityEngine
 	{
 		internal bool awoken, notified, started;
 		public Coroutine StartCoroutine(IEnumerator routine) { return World.Run(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName, object value = null)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			IEnumerator e = World.Method(GetType(), methodName) == null ? null : World.Call(this, methodName, value) as IEnumerator;
+			IEnumerator e = World.Method(GetType(), methodName) == null ? null : World.Call(this, methodName) as IEnumerator;
 			if (e == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return World.Run(this, e, methodName);
 		}
@@ -123,7 +114,7 @@ namespace UnityEngine
 		internal Transform up;
 		internal readonly List<Transform> kids = new List<Transform>();
 		public Vector3 localPosition { get; set; }
-		public Vector3 localScale { get; set; } = Vector3.one;
+		public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
 		public Vector3 position
 		{
 			get { return up == null ? localPosition : up.position + localPosition; }

@@ -37,7 +37,6 @@ namespace UnityEngine
 			World.Resume(true);
 			foreach (Component c in World.objects.SelectMany(g => g.comps).Where(c => c is Animator || c is Animation).ToList())
 				if (c is Animator a) a.Tick(); else ((Animation)c).Tick();
-			for (; World.doomed.Count > 0; World.doomed.RemoveAt(0)) World.Kill(World.doomed[0]);
 			if (Application.quitting && !Application.quitSent)
 			{
 				Application.quitSent = true;
@@ -65,7 +64,6 @@ namespace UnityEngine
 			foreach (GameObject g in World.objects.Where(g => g.transform.parent == null).ToList()) World.Kill(g);
 			World.objects.Clear();
 			World.routines.Clear();
-			World.doomed.Clear();
 			SceneManagement.SceneManager.pending = null;
 			Application.quitting = Application.quitSent = false;
 			Input.Clear();
@@ -79,7 +77,6 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> routines = new List<Coroutine>();
-		internal static readonly List<Object> doomed = new List<Object>();
 		internal static bool building, stepping;
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -92,11 +89,11 @@ namespace UnityEngine
 			return methods[(t, name)] = m;
 		}
 
-		internal static object Call(MonoBehaviour b, string name, object value = null)
+		internal static object Call(MonoBehaviour b, string name)
 		{
 			MethodInfo m = Method(b.GetType(), name);
 			if (m == null) return null;
-			try { return m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { value }); }
+			try { return m.Invoke(b, m.GetParameters().Length == 0 ? null : new object[1]); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
 		}
 
@@ -150,23 +147,16 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static void Destroy(Object o)
+		internal static void Kill(GameObject g)
 		{
-			if (stepping) doomed.Add(o); else Kill(o);
-		}
-
-		internal static void Kill(Object o)
-		{
-			if (o == null) return;
-			GameObject g = o as GameObject;
-			List<GameObject> all = g != null ? Tree(g).ToList() : new List<GameObject>();
-			List<Component> comps = g != null ? all.SelectMany(x => x.comps).ToList() : o is Component one ? new List<Component> { one } : new List<Component>();
+			if (g == null) return;
+			List<GameObject> all = Tree(g).ToList();
+			List<Component> comps = all.SelectMany(x => x.comps).ToList();
 			foreach (MonoBehaviour b in comps.OfType<MonoBehaviour>()) if (b.notified) { b.notified = false; Call(b, "OnDisable"); }
 			foreach (MonoBehaviour b in comps.OfType<MonoBehaviour>()) if (b.awoken) Call(b, "OnDestroy");
-			foreach (Component c in comps) { c.dead = true; if (c is MonoBehaviour b) b.StopAllCoroutines(); if (g == null) c.go.comps.Remove(c); }
+			foreach (Component c in comps) { c.dead = true; if (c is MonoBehaviour b) b.StopAllCoroutines(); }
 			foreach (GameObject x in all) { x.dead = true; objects.Remove(x); }
-			if (g != null && g.transform.up != null) g.transform.up.kids.Remove(g.transform);
-			o.dead = true;
+			if (g.transform.up != null) g.transform.up.kids.Remove(g.transform);
 		}
 
 		internal static T Clone<T>(T original) where T : Object
@@ -261,9 +251,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator root;
@@ -275,30 +263,24 @@ namespace UnityEngine
 		internal bool done;
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
+	public sealed class WaitUntil : IEnumerator
 	{
 		readonly Func<bool> predicate;
 		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
+		public object Current { get { return null; } }
+		public bool MoveNext() { return !predicate(); }
+		public void Reset() { }
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
 	}

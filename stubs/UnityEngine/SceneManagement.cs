@@ -10,13 +10,13 @@ namespace UnityEngine.SceneManagement
 		public string name { get; internal set; }
 	}
 
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public static class SceneManager
 	{
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static (string name, AsyncOperation op)? pending;
-		public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		public static void Register(string name, Action build) { scenes[name] = build; }
 

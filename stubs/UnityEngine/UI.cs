@@ -1,19 +1,16 @@
 // Stand-in of Unity's engine (UnityEngine.UI, UnityEngine.Events): texts that print their changes, images, buttons and navigation.
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	public class UnityEvent
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
 	}
 }
@@ -44,9 +41,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		string shown = "";
 		public Font font { get; set; } = new Font();
@@ -64,7 +59,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
@@ -73,7 +68,7 @@ namespace UnityEngine.UI
 
 	public struct Navigation
 	{
-		public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+		public enum Mode { None = 0, Automatic = 3, Explicit = 4 }
 		public Mode mode { get; set; }
 		public Selectable selectOnUp { get; set; }
 		public Selectable selectOnDown { get; set; }
@@ -81,9 +76,9 @@ namespace UnityEngine.UI
 		public Selectable selectOnRight { get; set; }
 	}
 
-	public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
 	{
-		protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
+		protected enum SelectionState { Normal, Selected }
 		bool canInteract = true;
 		public Navigation navigation { get; set; } = new Navigation { mode = Navigation.Mode.Automatic };
 		public bool interactable
@@ -98,8 +93,6 @@ namespace UnityEngine.UI
 		}
 		public virtual bool IsInteractable()
 		{
-			for (Transform t = transform; t != null; t = t.parent)
-				foreach (CanvasGroup g in t.gameObject.comps.OfType<CanvasGroup>()) if (g.enabled && !g.interactable) return false;
 			return canInteract;
 		}
 		protected virtual void DoStateTransition(SelectionState state, bool instant) { }
@@ -111,15 +104,14 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
 	{
-		public class ButtonClickedEvent : Events.UnityEvent { }
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public Events.UnityEvent onClick { get; set; } = new Events.UnityEvent();
 		void Press()
 		{
-			if (IsActive() && IsInteractable()) onClick.Invoke();
+			if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
 		}
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left) Press();
+			Press();
 		}
 		public virtual void OnSubmit(BaseEventData eventData)
 		{
