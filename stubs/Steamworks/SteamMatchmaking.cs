@@ -278,12 +278,12 @@ namespace Steamworks
 
 		static void ChatUpdate(ulong lobby, ulong user, EChatMemberStateChange change)
 		{
-			Callback<LobbyChatUpdate_t>.Post(new LobbyChatUpdate_t { m_ulSteamIDLobby = lobby, m_ulSteamIDUserChanged = user, m_ulSteamIDMakingChange = user, m_rgfChatMemberStateChange = (uint)change });
+			Callback<LobbyChatUpdate_t>.Post(new LobbyChatUpdate_t { m_ulSteamIDLobby = lobby, m_ulSteamIDUserChanged = user, m_rgfChatMemberStateChange = (uint)change });
 		}
 
 		static void DataUpdate(ulong lobby, ulong member)
 		{
-			Callback<LobbyDataUpdate_t>.Post(new LobbyDataUpdate_t { m_ulSteamIDLobby = lobby, m_ulSteamIDMember = member, m_bSuccess = 1 });
+			Callback<LobbyDataUpdate_t>.Post(new LobbyDataUpdate_t { m_ulSteamIDLobby = lobby, m_ulSteamIDMember = member });
 		}
 	}
 }

@@ -143,7 +143,7 @@ namespace Steamworks
 				foreach (var kv in s)
 					globalStats[kv.Key] = (globalStats.ContainsKey(kv.Key) ? globalStats[kv.Key] : 0) + kv.Value;
 			}
-			return CallResult<GlobalStatsReceived_t>.Post(new GlobalStatsReceived_t { m_nGameID = GameID, m_eResult = EResult.k_EResultOK });
+			return CallResult<GlobalStatsReceived_t>.Post(new GlobalStatsReceived_t { m_eResult = EResult.k_EResultOK });
 		}
 
 		public static bool GetGlobalStat(string pchStatName, out double pData)
@@ -228,14 +228,14 @@ namespace Steamworks
 			downloads[++lastDownload] = list;
 			return CallResult<LeaderboardScoresDownloaded_t>.Post(new LeaderboardScoresDownloaded_t
 			{
-				m_hSteamLeaderboard = hSteamLeaderboard, m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t(lastDownload), m_cEntryCount = list.Count
+				m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t(lastDownload), m_cEntryCount = list.Count
 			});
 		}
 
 		public static bool GetDownloadedLeaderboardEntry(SteamLeaderboardEntries_t hSteamLeaderboardEntries, int index, out LeaderboardEntry_t pLeaderboardEntry, int[] pDetails, int cDetailsMax)
 		{
 			Entry e = downloads[hSteamLeaderboardEntries.m_SteamLeaderboardEntries][index];
-			pLeaderboardEntry = new LeaderboardEntry_t { m_steamIDUser = new CSteamID(e.Id), m_nGlobalRank = e.Rank, m_nScore = e.Score, m_cDetails = e.Details.Length };
+			pLeaderboardEntry = new LeaderboardEntry_t { m_steamIDUser = new CSteamID(e.Id), m_nGlobalRank = e.Rank, m_nScore = e.Score };
 			if (pDetails != null)
 				Array.Copy(e.Details, pDetails, Math.Min(cDetailsMax, e.Details.Length));
 			return true;
