@@ -461,10 +461,10 @@ public class BlacksmithManager : MonoBehaviour
         // Backround:
         counterClicksGameplay = 0;
         currentLevel = 0;
+        currentBackgroundLevel = S.GetSelectedCharacter(GetPlayerID);
 
         // Anvil
         ResetAnvilHeatScale();
-        currentBackgroundLevel = S.GetSelectedCharacter(GetPlayerID);
 
         counterStrokesGameplay = 0;
         counterStrokes.text = counterStrokesGameplay.ToString();

@@ -76,17 +76,15 @@ namespace Steamworks
 		APIDispatchDelegate func;
 		ulong call;
 
-		public static CallResult<T> Create(APIDispatchDelegate func = null)
+		public static CallResult<T> Create(APIDispatchDelegate func)
 		{
 			CallResult<T> r = new CallResult<T>();
 			r.func = func;
 			return r;
 		}
 
-		public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+		public void Set(SteamAPICall_t hAPICall)
 		{
-			if (func != null)
-				this.func = func;
 			waiting.Remove(call);
 			call = hAPICall.m_SteamAPICall;
 			waiting[call] = this;
@@ -101,8 +99,7 @@ namespace Steamworks
 				if (waiting.Remove(handle.m_SteamAPICall, out r))
 				{
 					r.call = 0;
-					if (r.func != null)
-						r.func(param, false, handle);
+					r.func(param, false, handle);
 				}
 			});
 			return handle;

@@ -1,7 +1,7 @@
 // Stand-in of the Steamworks API: ids, handles and enums.
 namespace Steamworks
 {
-	public struct CSteamID : System.IEquatable<CSteamID>
+	public struct CSteamID
 	{
 		public static readonly CSteamID Nil = new CSteamID(0);
 		public ulong m_SteamID;
@@ -10,8 +10,7 @@ namespace Steamworks
 		public static explicit operator CSteamID(ulong id) { return new CSteamID(id); }
 		public static bool operator ==(CSteamID a, CSteamID b) { return a.m_SteamID == b.m_SteamID; }
 		public static bool operator !=(CSteamID a, CSteamID b) { return a.m_SteamID != b.m_SteamID; }
-		public bool Equals(CSteamID other) { return m_SteamID == other.m_SteamID; }
-		public override bool Equals(object other) { return other is CSteamID && Equals((CSteamID)other); }
+		public override bool Equals(object other) { return other is CSteamID && m_SteamID == ((CSteamID)other).m_SteamID; }
 		public override int GetHashCode() { return m_SteamID.GetHashCode(); }
 		public override string ToString() { return m_SteamID.ToString(); }
 	}
