@@ -24,7 +24,7 @@ namespace Steamworks
 		}
 
 		// Sending opens the session from this side; a peer whose game is not running gets a P2PSessionConnectFail_t.
-		public static bool SendP2PPacket(CSteamID steamIDRemote, byte[] pubData, uint cubData, EP2PSend eP2PSendType, int nChannel = 0)
+		public static bool SendP2PPacket(CSteamID steamIDRemote, byte[] pubData, uint cubData, EP2PSend eP2PSendType, int nChannel)
 		{
 			ulong to = steamIDRemote.m_SteamID;
 			sessions.Add(to);
