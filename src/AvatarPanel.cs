@@ -41,7 +41,7 @@ public class AvatarPanel : MonoBehaviour
 
 	public void ResetAvatar ()
 	{
-		avatarRenderer.material.mainTexture = avatarDefaultTex;
+		SetAvatarTexture (null);
 	}
 
 	public virtual void RefreshRank (int rank)

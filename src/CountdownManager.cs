@@ -25,6 +25,7 @@ public class CountdownManager : MonoBehaviour
 
 	private float alphaNormalized;
 	private float counterHitHide;
+	private IEnumerator countdown;
 
 
 	public int GetPlayerID {
@@ -88,12 +89,12 @@ public class CountdownManager : MonoBehaviour
 	public void StartCountdown(int round)
 	{
 		PrepareCountdonw(round);
-		StartCoroutine(IECountdown());
+		StartCoroutine(countdown = IECountdown());
 	}
 
 	public void StartCountdown()
 	{
-		StartCoroutine(IECountdown());
+		StartCoroutine(countdown = IECountdown());
 	}
 
 	public void PrepareCountdonw(int round) {
@@ -124,7 +125,7 @@ public class CountdownManager : MonoBehaviour
 
 	public void StopCountdown() 
 	{
-		StopCoroutine(IECountdown());
+		StopCoroutine(countdown);
 		panelCountdown.alpha = 0;
 		textNumber.enabled = true;
 		textHit.enabled = false;

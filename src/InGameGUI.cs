@@ -377,7 +377,7 @@ public class InGameGUI : MonoBehaviour
         while (currenTime > 0)
         {
             currenTime -= Time.deltaTime;
-            timeNormalized = currenTime / S.fadeTimeInGrayscale / 2;
+            timeNormalized = currenTime / (S.fadeTimeInGrayscale / 2);
 
             if (timeNormalized > 1) { timeNormalized = 1; }
             if (timeNormalized < 0) { timeNormalized = 0; }

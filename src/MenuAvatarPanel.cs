@@ -36,7 +36,7 @@ public class MenuAvatarPanel : AvatarPanel
 	public override void RefreshName ()
 	{
 		string fullName = SteamFriends.GetPersonaName ();
-		if (fullName.Length >= 14) {
+		if (fullName.Length > 14) {
 			fullName = fullName.Substring (0, 14);
 			fullName = string.Format ("{0}...", fullName);
 		}
@@ -74,6 +74,7 @@ public class MenuAvatarPanel : AvatarPanel
 				avatar.Apply ();
 				return avatar;
 			}
+			Destroy (avatar);
 			return null;
 
 		} catch (Exception e) {

@@ -1579,8 +1579,11 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 						gameInProgess = false;
 						GUIManager.Instance.StateGame = StateGame.inMenu;
 
-						AvatarsManager.Instance.HideLobbyAvatar(winner.playerId);
-						OnlineLobbyPanel.Instance.OnMemberLeft(winner.playerId);
+						if (winner != null)
+						{
+							AvatarsManager.Instance.HideLobbyAvatar(winner.playerId);
+							OnlineLobbyPanel.Instance.OnMemberLeft(winner.playerId);
+						}
 						OnMemberLeft(winner, steamId, true);
 
 						StopTimer(LobbyTimerType.KickTimer);
@@ -1631,7 +1634,8 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 					case ClientState.Playing:
 					case ClientState.Died:
 						OnMemberLeftInGame(winner, steamId);
-						OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+						if (winner != null)
+							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
 						break;
 
 					case ClientState.WarmupLevel:
@@ -1662,7 +1666,8 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 					case ClientState.RestartingConnection:
 						OnMemberLeftInGame(winner, steamId);
-						OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+						if (winner != null)
+							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
 
 						if (!oldLobbyOwner && imLobbyOwner)
 						{
@@ -1673,7 +1678,8 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 					case ClientState.RestartingScene:
 						OnMemberLeftInGame(winner, steamId);
-						OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+						if (winner != null)
+							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
 
 						if (GetNumLobbyMembers() == 1)
 						{
@@ -1687,7 +1693,8 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 					case ClientState.Connected:
 						OnMemberLeftInGame(winner, steamId);
-						OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+						if (winner != null)
+							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
 
 						if (GetNumLobbyMembers() == 1)
 						{
@@ -2167,6 +2174,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 	{
 		if (gameInProgess)
 		{
+			winnerId = 1;
 			CalculateEloChange(false, 2);
 		}
 	}

@@ -17,7 +17,7 @@ public class OnlineAvatarPanel : AvatarPanel
 
     public override void RefreshName(string shortName)
     {
-        if (shortName.Length >= 14)
+        if (shortName.Length > 14)
         {
             shortName = shortName.Substring(0, 14);
             shortName = string.Format("{0}...", shortName);

@@ -53,6 +53,7 @@ public class SingleEndPanel : MonoBehaviour
             oldAmountHorseshoeGameplay += (S.plusHitAndHit * S.GetCounterHitAndHit(0));
 			textAmountHorseshoesGameplay.text = "+" + oldAmountHorseshoeGameplay.ToString();
 			S.SetCounterHitAndHit(0, 0);
+			S.amountHorseshoeGame =  S.amountHorseshoeGame + oldAmountHorseshoeGameplay;
 		}
 		else
 		{
@@ -185,7 +186,7 @@ public class SingleEndPanel : MonoBehaviour
 		cgAmountHorseshoesGameplay.alpha = 1.0f;
         yield return new WaitForSeconds(0.2f);
 		addingNumbers = oldAmountHorseshoeGameplay;
-        int prevPoints = -1;
+        int prevPoints = oldAmountHorseshoeGameplay;
 		while (currenTime > 0)
 		{
 			currenTime -= Time.deltaTime;
@@ -199,8 +200,7 @@ public class SingleEndPanel : MonoBehaviour
 			
 			addingNumbers = Mathf.Lerp(0f, oldAmountHorseshoeGameplay, timeNormalized);
 
-            if (prevPoints != (int)addingNumbers)
-                GameManager.Instance.IncreasePlayerPoints(0);
+            GameManager.Instance.IncreasePlayerPoints(0, prevPoints - (int)addingNumbers);
 
             int score = GameManager.Instance.GetPlayerPoints(0);
 

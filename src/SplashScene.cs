@@ -57,7 +57,7 @@ public class SplashScene : MonoBehaviour
         }
         else
         {
-            nodes[current].Hide();
+            node.Hide();
             PlayCurrentNode();
         }
     }

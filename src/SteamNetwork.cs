@@ -278,6 +278,7 @@ public class SteamNetwork
                 texture.Apply();
                 return texture;
             }
+            Object.Destroy(texture);
         }
         catch (System.Exception e)
         {

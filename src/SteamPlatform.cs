@@ -37,6 +37,9 @@ public class SteamPlatform : MonoBehaviour, IPlatform
 			_status = PlatformStatus.Initalized;
 			GUIManager.Instance.Initialize();
 		}
+
+		if (initComplete != null)
+			initComplete(SteamManager.Initialized);
 	}
 
 	void OnApplicationQuit()

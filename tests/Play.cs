@@ -16,8 +16,8 @@ static class Play
         return folder;
     }
 
-    /// <summary>Starts the game for the player in the Steam folder and waits until the main menu takes keys.</summary>
-    public static void Start(string user, string folder)
+    /// <summary>Starts the game for the player in the Steam folder and waits until the main menu takes keys (or the seconds given).</summary>
+    public static void Start(string user, string folder, float seconds = 8)
     {
         Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", folder);
         Environment.SetEnvironmentVariable("STEAM_STANDIN_USER", user);
@@ -25,7 +25,7 @@ static class Play
         PlayerLoop.Output = Screen;
         Scenes.Register();
         SceneManager.LoadScene("splash_scene");
-        Seconds(8);
+        Seconds(seconds);
     }
 
     public static void Seconds(float seconds)

@@ -8,7 +8,13 @@ public class StartTests
     {
         if (Fresh.Enter(GetType())) return;
         string folder = Play.NewFolder();
-        Play.Start("alice", folder);
+        Play.Start("alice", folder, 0);
+        // The first logo is hidden when the second plays.
+        SplashNode[] logos = Play.Find<SplashScene>().nodes;
+        for (int i = 0; i < 600 && !logos[1].gameObject.activeSelf; i++)
+            PlayerLoop.Step();
+        Assert.False(logos[0].gameObject.activeSelf);
+        Play.Seconds(8);
 
         Assert.Equal("alice", Play.Last("Player name"));
         Assert.Equal("12000", Play.Last("Skill"));

@@ -25,6 +25,7 @@ namespace UnityEngine
 		public static Object FindObjectOfType(Type t) { return World.Find(t); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)World.Find(typeof(T)); }
 		public static T Instantiate<T>(T original) where T : Object { return World.Clone(original); }
+		public static void Destroy(Object o) { o.dead = true; }
 	}
 
 	public sealed class GameObject : Object
