@@ -1635,7 +1635,9 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 					case ClientState.Died:
 						OnMemberLeftInGame(winner, steamId);
 						if (winner != null)
+						{
 							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+						}
 						break;
 
 					case ClientState.WarmupLevel:
@@ -1667,7 +1669,9 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 					case ClientState.RestartingConnection:
 						OnMemberLeftInGame(winner, steamId);
 						if (winner != null)
+						{
 							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+						}
 
 						if (!oldLobbyOwner && imLobbyOwner)
 						{
@@ -1679,7 +1683,9 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 					case ClientState.RestartingScene:
 						OnMemberLeftInGame(winner, steamId);
 						if (winner != null)
+						{
 							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+						}
 
 						if (GetNumLobbyMembers() == 1)
 						{
@@ -1694,7 +1700,9 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 					case ClientState.Connected:
 						OnMemberLeftInGame(winner, steamId);
 						if (winner != null)
+						{
 							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+						}
 
 						if (GetNumLobbyMembers() == 1)
 						{
