@@ -1,199 +1,114 @@
+/*
+ * Declares the contract the game uses to reach the platform service, plus the status enum it
+ * exposes. Initialization, sign-in and stat requests report back through optional Action<bool>
+ * callbacks. Those callbacks default to null, so callers may ignore the result. Stat getters read
+ * values that arrive after RequestCurrentStats or RequestGlobalStats. Leaderboard downloads
+ * deliver Steamworks LeaderboardEntry_t lists, and upload results arrive through the handler
+ * passed to SetLeaderboardUploadedCallback.
+ */
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Steamworks;
+
 /// <summary>
-/// Holds the game store's achievements and statistics. Achievement_t pairs an AchievementID with
-/// its store key, name, description and an achieved flag that starts false. Statistic_t caches one
-/// value, whose field depends on its type. SetStat writes user stats to Steamworks, and GetStat
-/// reads user or global stats into the matching field, setting it to zero when the read fails.
+/// Implicit values are NotInitialized 0, Initalized 1 and NotAvailable 2, so an unassigned field of
+/// this type reads as NotInitialized.
 /// </summary>
-public class Achievement_t
+public enum PlatformStatus
 {
-	public AchievementID m_eId;
-	
-	public string m_strAchievementID;
-	
-	public string m_strName;
-	
-	public string m_strDescription;
-	
-	public bool m_bAchieved;
-	
-	public Achievement_t(AchievementID id, string achievementID, string name, string desc)
-	{
-		m_eId = id;
-		m_strAchievementID = achievementID;
-		m_strName = name;
-		m_strDescription = desc;
-		m_bAchieved = false;
-	}
+    NotInitialized,
+    Initalized,
+    NotAvailable,
 }
 
-
 /// <summary>
-/// Only the field that matches statType is used: intValue for Int, floatValue for Float, longValue
-/// for GlobalInt and doubleValue for GlobalFloat.
+/// Platform interface.
+/// Simplifies platform dependency usage
 /// </summary>
-public class Statistic_t
+public interface IPlatform
 {
+    GamePlatform GamePlatform { get; }
+    bool IsPlatform(GamePlatform platform);
+    PlatformStatus Status { get; }
 
-	public enum StatType
-	{
-		Int,
-		Float,
-		GlobalInt,
-		GlobalFloat
-	}
-	public StatisticID id;
-	public StatType statType;
-	public string statName;
+    void Initialize(Action<bool> initComplete = null);
+    void Shutdown();
 
-	public float floatValue;
-	public double doubleValue;
-	public int intValue;
-	public long longValue;
+	// Authentication
+    void Authenticate(Action<bool> authComplete = null);
+    bool AuthenticationInProgress { get; }
+    bool Authenticated { get; }
+    void SignOut();
+	
+	// Achievements
+    void UnlockAchievement(AchievementID achievement);
+    void ResetAchievement(AchievementID achievement);
+    /// <summary>
+    /// Both progress values are uint, so negative progress cannot be passed.
+    /// </summary>
+    void ProgressAchievement(AchievementID achievement, uint currProgress, uint maxProgress);
 
-	/// <summary>
-	/// The enum member's name becomes the Steam stat key.
-	/// </summary>
-	public Statistic_t(StatType statType, StatisticID statID)
-	: this(statType, statID, statID.ToString())
-	{
-		
-	}
+	// Leaderboards
+    void ReportScore(LeaderboardID leaderboard, int score, int[] data = null, bool forceUpdate = false);
 
-	public Statistic_t(StatType statType, StatisticID statID, string name)
-	{
-		this.id = statID;
-		statName = name;
-		this.statType = statType;
-		floatValue = 0.0f;
-		doubleValue = 0.0;
-		intValue = 0;
-		longValue = 0;
-	}
+    // Overlay
+    void ShowAchievements();
+    void ShowLeaderboards();
 
-	/// <summary>
-	/// The cached value changes even when the Steamworks call returns false. Steamworks keeps a set
-	/// value only locally until stats are stored.
-	/// </summary>
-	public bool SetStat(int value)
-	{
-		switch (statType)
-		{
-		case StatType.Int:
-			intValue = value;
-			return Steamworks.SteamUserStats.SetStat(statName, intValue);
-		case StatType.Float:
-			floatValue = (float)value;
-			return Steamworks.SteamUserStats.SetStat(statName, floatValue);
-		default:
-			// Global stats are only read here. Setting one logs a warning and returns false
-			// without calling Steamworks.
-			UnityEngine.Debug.LogWarning("Trying to set global statistic " + id);
-			return false;
-		}
-	}
+    // Stats
+    void RequestCurrentStats(Action<bool> onStatsReceived = null);
+    void RequestGlobalStats(Action<bool> onStatsReceived = null);
 
-	public bool SetStat(float value)
-	{
-		switch (statType)
-		{
-			case StatType.Int:
-				// Mathf.RoundToInt rounds halves to even, so 2.5 becomes 2 and 3.5 becomes 4.
-				intValue = UnityEngine.Mathf.RoundToInt(value);
-				return Steamworks.SteamUserStats.SetStat(statName, intValue);
-			case StatType.Float:
-				floatValue = value;
-				return Steamworks.SteamUserStats.SetStat(statName, floatValue);
-			default:
-				UnityEngine.Debug.LogWarning("Trying to set global statistic " + id);
-				return false;
-		}
-	}
+    /// <summary>
+    /// Gets the float user stat.
+    /// All these function will return uninitialized values if stats were not yet received
+    /// </summary>
+    /// <returns>The float user stat.</returns>
+    /// <param name="stat">Stat.</param>
+    float GetFloatUserStat(StatisticID stat);
+    int GetIntUserStat(StatisticID stat);
+    long GetIntGloblStat(StatisticID stat);
+    double GetFloatGloblStat(StatisticID stat);
+    void SetStatsInt(StatisticID statID, int value, bool send = true);
+    void SetStatsFloat(StatisticID statID, float value, bool send = true);
+    bool StoreStats();
 
+    // Remote Storage
+    bool IsFileExists(string filePath);
+    /// <summary>
+    /// Because data is an out parameter, it is assigned on every normal return, including when
+    /// false is returned; test the bool before using it.
+    /// </summary>
+    bool ReadFile(string filePath, out byte[] data);
+    bool WriteFile(string filePath, byte[] data);
+    void DeleteFile(string filePath);
+    void MoveFile(string srcFilePath, string dstFilePath);
+    void CopyFile(string srcFilePath, string dstFilePath);
 
-	public bool GetStat()
-	{
-		bool bSuccess = false;
-		switch (statType)
-		{
-		case StatType.Int:
-			// A failed read sets the cache to 0 so that no stale value stays. Logging happens only
-			// when Debugger.Platform is set.
-			bSuccess = Steamworks.SteamUserStats.GetStat(statName, out intValue);
-			if (!bSuccess)
-			{
-				intValue = 0;
-				if (Debugger.Platform)
-				{
-					UnityEngine.Debug.Log(string.Format("Stat receive failed: {0}", id));
-				}
-			}
-			else
-			{
-				if (Debugger.Platform)
-				{
-					UnityEngine.Debug.Log(string.Format("Stat received: {0}, value {1}", id, intValue));
-				}
-			}
-			return bSuccess;
-		case StatType.Float:
-			bSuccess = Steamworks.SteamUserStats.GetStat(statName, out floatValue);
-			if (!bSuccess)
-			{
-				floatValue = 0f;
-				if (Debugger.Platform)
-				{
-					UnityEngine.Debug.Log(string.Format("Stat receive failed: {0}", id));
-				}
-			}
-			else
-			{
-				if (Debugger.Platform)
-				{
-					UnityEngine.Debug.Log(string.Format("Stat received: {0}, value {1}", id, floatValue));
-				}
-			}
-			return bSuccess;
-		case StatType.GlobalInt:
-			// Steamworks only returns global stats after they have been requested; until then this
-			// read fails and longValue becomes 0.
-			bSuccess = Steamworks.SteamUserStats.GetGlobalStat(statName, out longValue);
-			if (!bSuccess)
-			{
-				longValue = 0L;
-				if (Debugger.Platform)
-				{
-					UnityEngine.Debug.Log(string.Format("Global stat receive failed: {0}", id));
-				}
-			}
-			else
-			{
-				if (Debugger.Platform)
-				{
-					UnityEngine.Debug.Log(string.Format("Global stat received: {0}, value {1}", id, longValue));
-				}
-			}
-			return bSuccess;
-		case StatType.GlobalFloat:
-			bSuccess = Steamworks.SteamUserStats.GetGlobalStat(statName, out doubleValue);
-			if (!bSuccess)
-			{
-				doubleValue = 0.0;
-				if (Debugger.Platform)
-				{
-					UnityEngine.Debug.Log(string.Format("Global stat receive failed: {0}", id));
-				}
-			}
-			else
-			{
-				if (Debugger.Platform)
-				{
-					UnityEngine.Debug.Log(string.Format("Global stat received: {0}, value {1}", id, doubleValue));
-				}
-			}
-			return bSuccess;
-		// Any other type reads nothing and returns false.
-		default:
-			return bSuccess;
-		}
-	}
+    /// <summary>
+    /// Gets the Language of the OS
+    /// </summary>
+    int GetLanguage { get; }
+    /// <summary>
+    /// Gets the version of OS
+    /// </summary>
+    int GetVersion { get; }
+
+    // OpenURL
+    void OpenURL(string url);
+
+    bool LeaderboardsFound { get; }
+
+    bool IsOverlayActive();
+
+    // Downloading
+    //rangeStart - position of scores to download
+    //rangeEnd - end position of scores to download
+    //isFull - full leaderboard will be downloaded or only friend scores
+    void DownloadLeaderboardEntries(LeaderboardID leaderboardID, int rangeStart, int rangeEnd, bool isFull, Action<List<LeaderboardEntry_t>> onLeaderboardDownloaded = null);
+    /// <summary>
+    /// The handler gets both the LeaderboardID and the raw Steamworks upload result.
+    /// </summary>
+    void SetLeaderboardUploadedCallback(Action<LeaderboardID, LeaderboardScoreUploaded_t> callback);
 }
