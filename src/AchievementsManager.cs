@@ -139,7 +139,7 @@ public static class AchievementsManager {
 
         foreach(LobbyMember member in LobbyMembersManager.LobbyMembers.Values){                 
             if(member.playerId != 0){              
-                if(member.charId == 1 || member.charId == 8){                    
+                if(member.charId == (int)Characters.GhostSmith || member.charId == (int)Characters.PirateSmith){                    
                     isAchived = true;                    
                     break;
                 }

@@ -409,7 +409,7 @@ public class GUIManager : MonoBehaviour
 			if(StateGame == StateGame.inGameOver) 
 			{
 				InputHandlerManager.Instance.SetSelectedGameObject(
-					GameManager.Instance.gameOverManager.singleEndPanel.buttons[2]);
+					GameManager.Instance.gameOverManager.singleEndPanel.buttons[(int)SingleEndPanel.ButtonType.Shop]);
 			}
 			else
 			{

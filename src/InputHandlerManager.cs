@@ -397,11 +397,11 @@ public class InputHandlerManager : MonoBehaviour
     //Accounts for axis cooldown on navStar
     public bool MenuDirectionPressed(Direction dir)
     {
-        // Fires only if no player slot has this direction blocked, including slot 2, which this
+        // Fires only if no player slot has this direction blocked, including player Three, which this
         // method does not set. A hit blocks the direction for One, Two and Four together. If only
         // player One holds right, Two and Four lose their block at the next LateUpdate. One's
         // block stays until release or menuColdown, and this keeps the check false until then.
-        if (!axisColdown[(int)dir, (int)PlayerID.One] && !axisColdown[(int)dir, (int)PlayerID.Two] && !axisColdown[(int)dir, 2] && !axisColdown[(int)dir, (int)PlayerID.Four])
+        if (!axisColdown[(int)dir, (int)PlayerID.One] && !axisColdown[(int)dir, (int)PlayerID.Two] && !axisColdown[(int)dir, (int)PlayerID.Three] && !axisColdown[(int)dir, (int)PlayerID.Four])
         {
             bool result = DirectionPressed(dir);
             if (result)
@@ -519,7 +519,7 @@ public class InputHandlerManager : MonoBehaviour
         // Only player One (Joystick1) and player Two (Joystick2) map to button 2.
         if(TeamUtility.IO.InputAdapter.Instance.JoystickCount > (int)playerId)
         {
-            if ((int)playerId == 0)
+            if (playerId == PlayerID.One)
             {
                 temp = Input.GetKeyDown(KeyCode.Joystick1Button2);
             }
@@ -547,7 +547,7 @@ public class InputHandlerManager : MonoBehaviour
         // Same scheme as the left hammer, using button 0 on the first two gamepads.
         if (TeamUtility.IO.InputAdapter.Instance.JoystickCount > (int)playerId)
         {
-            if ((int)playerId == 0)
+            if (playerId == PlayerID.One)
             {
                 temp = Input.GetKeyDown(KeyCode.Joystick1Button0);
             }

@@ -72,27 +72,27 @@ public class LocalEndPanel : MonoBehaviour
         if (GameManager.Instance.IsMatchOver()) {
             roundNumber.text = "GAME OVER";
 
-            buttons[0].gameObject.SetActive(false);
-            buttons[1].gameObject.SetActive(true);
+            buttons[(int)ButtonType.Play].gameObject.SetActive(false);
+            buttons[(int)ButtonType.Rematch].gameObject.SetActive(true);
 
-            Navigation navigation = buttons[2].navigation;
-            navigation.selectOnLeft = buttons[1];
-            buttons[2].navigation = navigation;
+            Navigation navigation = buttons[(int)ButtonType.Quit].navigation;
+            navigation.selectOnLeft = buttons[(int)ButtonType.Rematch];
+            buttons[(int)ButtonType.Quit].navigation = navigation;
 
-            InputHandlerManager.Instance.SetSelectedGameObject(buttons[1]);
+            InputHandlerManager.Instance.SetSelectedGameObject(buttons[(int)ButtonType.Rematch]);
         }
         else
         {            
             roundNumber.text = string.Format("ROUND {0}", GameManager.Instance.CurrentRound + 1);
             
-            buttons[0].gameObject.SetActive(true);
-            buttons[1].gameObject.SetActive(false);
+            buttons[(int)ButtonType.Play].gameObject.SetActive(true);
+            buttons[(int)ButtonType.Rematch].gameObject.SetActive(false);
 
-            Navigation navigation = buttons[2].navigation;
-            navigation.selectOnLeft = buttons[0];
-            buttons[2].navigation = navigation;
+            Navigation navigation = buttons[(int)ButtonType.Quit].navigation;
+            navigation.selectOnLeft = buttons[(int)ButtonType.Play];
+            buttons[(int)ButtonType.Quit].navigation = navigation;
 
-            InputHandlerManager.Instance.SetSelectedGameObject(buttons[0]);            
+            InputHandlerManager.Instance.SetSelectedGameObject(buttons[(int)ButtonType.Play]);            
         }
     }
 

@@ -29,7 +29,7 @@ public class OnlinePlayerPanel : MonoBehaviour
     public PlayerID playerId;
 
     /// <summary>
-    /// Several methods index this array directly at 0 to 4, so it needs all five entries; only
+    /// Several methods index this array directly by ButtonType, so it needs all five entries; only
     /// ChangeButtonState and ChangeButtonEnabledState check its length.
     /// </summary>
     public MyButton[] buttons;
@@ -98,20 +98,20 @@ public class OnlinePlayerPanel : MonoBehaviour
             ChangeButtonEnabledState(ButtonType.ArrowRight, true);
 
             // PlayNow starts hidden, so pressing down from Exit goes to Ready.
-            var nav = buttons[2].navigation;
-            nav.selectOnDown = buttons[0];
-            buttons[2].navigation = nav;
+            var nav = buttons[(int)ButtonType.Exit].navigation;
+            nav.selectOnDown = buttons[(int)ButtonType.Ready];
+            buttons[(int)ButtonType.Exit].navigation = nav;
 
             // check unlock blacksmiths
             if (SaveManager.GetCurrentLevel() > 1)
             {
-                buttons[3].ButtonEnable();
-                buttons[4].ButtonEnable();
+                buttons[(int)ButtonType.ArrowLeft].ButtonEnable();
+                buttons[(int)ButtonType.ArrowRight].ButtonEnable();
             }
             else
             {
-                buttons[3].ButtonDisable();
-                buttons[4].ButtonDisable();
+                buttons[(int)ButtonType.ArrowLeft].ButtonDisable();
+                buttons[(int)ButtonType.ArrowRight].ButtonDisable();
             }
 
             // show last blacksmith
@@ -129,7 +129,7 @@ public class OnlinePlayerPanel : MonoBehaviour
     {
         if (playerId == PlayerID.One)
         {
-            InputHandlerManager.Instance.SetSelectedGameObject(buttons[0]);
+            InputHandlerManager.Instance.SetSelectedGameObject(buttons[(int)ButtonType.Ready]);
         }
     }
 
@@ -252,27 +252,27 @@ public class OnlinePlayerPanel : MonoBehaviour
 
         // Navigation is a struct, so it is changed on a copy and must be assigned back to take
         // effect.
-        var nav = buttons[2].navigation;
+        var nav = buttons[(int)ButtonType.Exit].navigation;
 
         if (state)
         {
-            nav.selectOnDown = buttons[1];
+            nav.selectOnDown = buttons[(int)ButtonType.PlayNow];
         }
         else
         {
-            nav.selectOnDown = buttons[0];
+            nav.selectOnDown = buttons[(int)ButtonType.Ready];
         }
 
-        buttons[2].navigation = nav;
+        buttons[(int)ButtonType.Exit].navigation = nav;
     }
 
     public void SetPlayNowEnabledState(bool state)
     {
         // When PlayNow was the last selected control, it is selected again before its enabled
         // state changes.
-        if (InputHandlerManager.Instance.LastSelected == buttons[1])
+        if (InputHandlerManager.Instance.LastSelected == buttons[(int)ButtonType.PlayNow])
         {
-            InputHandlerManager.Instance.SetSelectedGameObject(buttons[1]);
+            InputHandlerManager.Instance.SetSelectedGameObject(buttons[(int)ButtonType.PlayNow]);
         }
 
         ChangeButtonEnabledState(ButtonType.PlayNow, state);
@@ -302,12 +302,12 @@ public class OnlinePlayerPanel : MonoBehaviour
         ChangeButtonState(ButtonType.PlayNow, true);
         ChangeButtonEnabledState(ButtonType.PlayNow, false);
 
-        var nav = buttons[2].navigation;
-        nav.selectOnDown = buttons[1];
-        buttons[2].navigation = nav;
+        var nav = buttons[(int)ButtonType.Exit].navigation;
+        nav.selectOnDown = buttons[(int)ButtonType.PlayNow];
+        buttons[(int)ButtonType.Exit].navigation = nav;
 
         // Focus moves to Exit, because the Ready button that had focus is now hidden.
-        InputHandlerManager.Instance.SetSelectedGameObject(buttons[2]);
+        InputHandlerManager.Instance.SetSelectedGameObject(buttons[(int)ButtonType.Exit]);
     }
 
     public void OnPlayNow()

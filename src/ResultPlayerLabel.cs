@@ -58,7 +58,7 @@ public class ResultPlayerLabel : MonoBehaviour
 	public void SetReadyState(bool state)
     {
         isReady = state;
-		int colorId = state ? 1 : 0;
+		int colorId = (int)(state ? BorderColorType.Green : BorderColorType.Red);
 		onlinePlayerAvatar.SetBorderColor(AvatarsManager.Instance.borderColor[colorId]);
     }
 }
