@@ -80,7 +80,7 @@ public static class AchievementsManager {
     public static void CheckShowRealBlackSmith(){
         bool isAchived = false;
         int winSteamIDCount = SaveManager.GetIntValue(IntKeys.WinSteamIDCount, 0);
-        ulong totalWins = (ulong)SaveManager.GetULongValue(ULongKeys.TotalWins, 0ul);        
+        ulong totalWins = SaveManager.GetULongValue(ULongKeys.TotalWins, 0ul);        
         isAchived = (totalWins >= 5) && winSteamIDCount >= 5;
 
         if (Debugger.Achievement) 

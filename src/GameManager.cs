@@ -414,7 +414,7 @@ public class GameManager : MonoBehaviour
         int losePoint = myPoints + 20;
         int winPoint = myPoints - 20;
 
-        myProgress = Mathf.Lerp(0f, 1f, Mathf.InverseLerp((float)losePoint, (float)winPoint, (float)otherHighest));
+        myProgress = Mathf.Lerp(0f, 1f, Mathf.InverseLerp(losePoint, winPoint, otherHighest));
 
         return myProgress;
     }

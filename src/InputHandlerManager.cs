@@ -568,15 +568,9 @@ public class InputHandlerManager : MonoBehaviour
 
     public bool LeftPressed(PlayerID playerId)
     {
-        bool extra = false;
-        if(TeamUtility.IO.InputAdapter.inputDevice == TeamUtility.IO.InputDevice.Joystick)
-        {
-            
-        }
-
         // Only a near-full push counts: the axis must be below -0.8, so small stick drift is
         // ignored.
-        return (TeamUtility.IO.InputManager.GetAxis("Horizontal", playerId) < -0.8f) || extra;
+        return TeamUtility.IO.InputManager.GetAxis("Horizontal", playerId) < -0.8f;
     }
 
     public bool LeftPressed()
@@ -587,14 +581,8 @@ public class InputHandlerManager : MonoBehaviour
 
     public bool RightPressed(PlayerID playerId)
     {
-        bool extra = false;
-        if (TeamUtility.IO.InputAdapter.inputDevice == TeamUtility.IO.InputDevice.Joystick)
-        {
-            
-        } 
-
         // Right needs the horizontal axis above 0.8.
-        return (TeamUtility.IO.InputManager.GetAxis("Horizontal", playerId) > 0.8f) || extra;
+        return TeamUtility.IO.InputManager.GetAxis("Horizontal", playerId) > 0.8f;
     }
 
     public bool RightPressed()
@@ -604,14 +592,8 @@ public class InputHandlerManager : MonoBehaviour
 
     public bool UpPressed(PlayerID playerId)
     {
-        bool extra = false;
-        if (TeamUtility.IO.InputAdapter.inputDevice == TeamUtility.IO.InputDevice.Joystick)
-        {
-
-        }
-
         // Up needs the vertical axis above 0.8.
-        return (TeamUtility.IO.InputManager.GetAxis("Vertical", playerId) > 0.8f) || extra;
+        return TeamUtility.IO.InputManager.GetAxis("Vertical", playerId) > 0.8f;
     }
 
     public bool UpPressed()
@@ -621,14 +603,8 @@ public class InputHandlerManager : MonoBehaviour
 
     public bool DownPressed(PlayerID playerId)
     {
-        bool extra = false;
-        if (TeamUtility.IO.InputAdapter.inputDevice == TeamUtility.IO.InputDevice.Joystick)
-        {
-
-        }
-
         // Down needs the vertical axis below -0.8.
-        return (TeamUtility.IO.InputManager.GetAxis("Vertical", playerId) < -0.8f) || extra;
+        return TeamUtility.IO.InputManager.GetAxis("Vertical", playerId) < -0.8f;
     }
 
     public bool DownPressed()

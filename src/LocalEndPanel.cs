@@ -24,11 +24,9 @@ public class LocalEndPanel : MonoBehaviour
 
     public void PrepareData()
     {
-        List<int> playerList = new List<int>();               
-
         SaveManager.UpdateStat(StatisticID.TotalHits, GameManager.Instance.GetPlayerPoints(0) + GameManager.Instance.GetPlayerPoints(1));            
                   
-        playerList = GameManager.Instance.GetPlayerResultList();
+        List<int> playerList = GameManager.Instance.GetPlayerResultList();
         MyPlayerPrefs.SetInt("lcsg", GameManager.Instance.GetPlayerPoints(0));
         for (int i = 0; i < resultPlayerLabel.Length; i++) {
             resultPlayerLabel[i].PrepareData((PlayerID)playerList[i], true);

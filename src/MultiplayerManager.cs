@@ -335,7 +335,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		{
 			if (member != null)
 			{
-				var playerId = (int) member.playerId;
+				var playerId = member.playerId;
 
 				AvatarsManager.Instance.ShowLobbyAvatar(playerId);
 
@@ -1115,7 +1115,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 	public void OnPlayNow()
 	{
 		lobbyManager.CloseLobby();
-		SetLobbyMemberLimit((int) steamNetwork.GetNumLobbyMembers(), false);
+		SetLobbyMemberLimit(steamNetwork.GetNumLobbyMembers(), false);
 
 		GameManager.Instance.DisableInput();
 
@@ -2208,7 +2208,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 				if (member != null)
 				{
 					steamIds.Add(member.steamID.m_SteamID);
-					if (((int) member.skill) - currSkill > 200)
+					if (member.skill - currSkill > 200)
 					{
 						strongerIds.Add(member.steamID.m_SteamID);
 					}
@@ -2236,7 +2236,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 			var member = LobbyMembersManager.GetLobbyMemberById(playerId);
 			if (member != null)
 			{
-				var skill = (int) member.skill;
+				var skill = member.skill;
 				if (skill <= 10)
 				{
 					skill = currSkill;
@@ -2260,8 +2260,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		if (!win)
 		{
 			currSkill = skills[winnerId];
-			var expectingA = 0.5f;
-			expectingA = 1.0f / (1.0f + Mathf.Pow(10, (currSkill - oldSkill) / 6000.0f));
+			var expectingA = 1.0f / (1.0f + Mathf.Pow(10, (currSkill - oldSkill) / 6000.0f));
 			var result = win ? 1 : 0;
 			change += Mathf.RoundToInt(100f * (result - expectingA));
 		}
@@ -2275,8 +2274,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 				}
 
 				currSkill = kv.Value;
-				var expectingA = 0.5f;
-				expectingA = 1.0f / (1.0f + Mathf.Pow(10, (currSkill - oldSkill) / 6000.0f));
+				var expectingA = 1.0f / (1.0f + Mathf.Pow(10, (currSkill - oldSkill) / 6000.0f));
 				var result = win ? 1 : 0;
 				change += Mathf.RoundToInt(100f * totalCount * (result - expectingA));
 			}
@@ -2319,12 +2317,6 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		if (!someoneReady)
 		{
 			StopTimer(LobbyTimerType.KickTimer);
-		}
-
-		if (lobbyTimers[LobbyTimerType.KickTimer].IsActive())
-		{
-			var val = lobbyTimers[LobbyTimerType.KickTimer].timeOut - lobbyTimers[LobbyTimerType.KickTimer].CurrentTime();
-			val = Mathf.InverseLerp(0f, lobbyTimers[LobbyTimerType.KickTimer].timeOut, val);
 		}
 	}
 

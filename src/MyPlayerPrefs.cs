@@ -228,11 +228,10 @@ public class MyPlayerPrefs
             MyPlayerPrefs.saveVersion = 0;
             if (bytes.Length > 4)
             {
-                int l = 0;
-                isEncrypted = (bytes[l] == 0xFF && bytes[l + 1] == 0x00 && bytes[l + 2] == 0xFF && bytes[l + 3] == 0x00);
+                isEncrypted = (bytes[0] == 0xFF && bytes[1] == 0x00 && bytes[2] == 0xFF && bytes[3] == 0x00);
                 if (isEncrypted)
                 {
-                    MyPlayerPrefs.saveVersion = bytes[l + 4];
+                    MyPlayerPrefs.saveVersion = bytes[4];
                 }
             }
 

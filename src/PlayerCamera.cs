@@ -29,7 +29,7 @@ public class PlayerCamera : MonoBehaviour
 		case 2:
 			orthoSize = 5.7375f;
 			h = 0.5f;
-			y = 0.5f - ((float)playerId * 0.5f);
+			y = 0.5f - (playerId * 0.5f);
 			break;
 
 		case 3:
@@ -49,7 +49,7 @@ public class PlayerCamera : MonoBehaviour
 		case 4:
 			h = 0.5f;
 			w = 0.5f;
-			x = 0.5f * ((float)playerId % 2);
+			x = 0.5f * (playerId % 2);
 			y = (playerId < 2) ? 0.5f : 0.0f;
 			break;
 		}

@@ -56,7 +56,7 @@ public class Statistic_t
 			intValue = value;
 			return Steamworks.SteamUserStats.SetStat(statName, intValue);
 		case StatType.Float:
-			floatValue = (float)value;
+			floatValue = value;
 			return Steamworks.SteamUserStats.SetStat(statName, floatValue);
 		default:
 			// Global stats are only read here. Setting one logs a warning and returns false
