@@ -249,7 +249,7 @@ public class BlacksmithManager : MonoBehaviour
         }
     }
 
-    public void SetBlowRedRed()
+    public void SetBlowBlueBad()
     {
         if (S.immortality)
             return;

@@ -44,19 +44,19 @@ public class GameOverManager : MonoBehaviour
 
 	public void OnShowGameOverPopUp() {
 		int strokeCount = 0;
-		int topMaxIndex = 0;
+		int horseshoeCount = 0;
 
 		if(S.GameMode == GameMode.Local) {
 			strokeCount = Mathf.Max(S.GetCounterStrokesGameplay(0), S.GetCounterStrokesGameplay(1));
 		} else {
 			strokeCount = S.GetCounterStrokesGameplay(0);
-			topMaxIndex = S.GetAmountHorseshoeGameplay(0);
+			horseshoeCount = S.GetAmountHorseshoeGameplay(0);
 		}
 
 		guiManager.CheckNewUnlockedCharacters();
 
 		switch(S.GameMode) {
-			case GameMode.Single: singleEndPanel.PrepareData(strokeCount, topMaxIndex); break;
+			case GameMode.Single: singleEndPanel.PrepareData(strokeCount, horseshoeCount); break;
 			case GameMode.Local: localEndPanel.PrepareData(); break;
 			case GameMode.Online: onlineEndPanel.PrepareData(true); break;
 		}

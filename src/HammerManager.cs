@@ -71,7 +71,7 @@ public class HammerManager : MonoBehaviour {
 	{
 		audioManager.AudioTapDiscardHeavymetal();
 		
-		blacksmithManager.SetBlowRedRed ();
+		blacksmithManager.SetBlowBlueBad ();
 		boxScript.PlayEfect("hit_blue_bad");
 	}
 
@@ -91,7 +91,7 @@ public class HammerManager : MonoBehaviour {
 
 			audioManager.AudioTapDiscardHeavymetal();
 
-			blacksmithManager.SetBlowRedRed ();
+			blacksmithManager.SetBlowBlueBad ();
 			boxScript.PlayEfect("hit_blue_bad");
 			
 		}

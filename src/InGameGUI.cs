@@ -86,11 +86,11 @@ public class InGameGUI : MonoBehaviour
 
         // Single mode shows the pause button and scoring; the other modes show the win counter
         // instead.
-        bool lEnable = S.GameMode == GameMode.Single;
+        bool isSingle = S.GameMode == GameMode.Single;
 
         if (pauseButtonPanel != null)
         {
-            pauseButtonPanel.SetActive(lEnable);
+            pauseButtonPanel.SetActive(isSingle);
             ChangePauseButtonState(false);
         }
         else
@@ -99,9 +99,9 @@ public class InGameGUI : MonoBehaviour
             InputHandlerManager.Instance.SetSelectedGameObject(null);
         }
 
-        scoringParent.SetActive(lEnable);
+        scoringParent.SetActive(isSingle);
 
-        playerWinsCounter.gameObject.SetActive(!lEnable);
+        playerWinsCounter.gameObject.SetActive(!isSingle);
 
         ResetHorseshoeGameplay();
         switch (S.GameMode)
@@ -136,7 +136,7 @@ public class InGameGUI : MonoBehaviour
 
         // The reference width is 2048 in single mode and 4096 otherwise, so with the scaler's
         // fixed 1536 height the HUD is laid out for a screen twice as wide.
-        int referenceX = 2048 * (lEnable ? 1 : 2);
+        int referenceX = 2048 * (isSingle ? 1 : 2);
         canvasScaler.referenceResolution = new Vector2(referenceX, 1536);
     }
 

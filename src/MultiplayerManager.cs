@@ -1555,9 +1555,9 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 			imLobbyOwner = steamNetwork.IamLobbyOwner;
 			isWaitingForConnecting = false;
 
-			var winner = LobbyMembersManager.GetLobbyMember(steamId);
+			var member = LobbyMembersManager.GetLobbyMember(steamId);
 
-			if (winner != null)
+			if (member != null)
 			{
 				PlaySFX(0, 1);
 			}
@@ -1567,11 +1567,11 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 				switch (ClientState)
 				{
 					case ClientState.Connected:
-						OnMemberLeftInGame(winner, steamId);
+						OnMemberLeftInGame(member, steamId);
 						break;
 
 					case ClientState.Connecting:
-						OnMemberLeftInGame(winner, steamId);
+						OnMemberLeftInGame(member, steamId);
 						CheckStartGame();
 						break;
 
@@ -1579,12 +1579,12 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 						gameInProgess = false;
 						GUIManager.Instance.StateGame = StateGame.inMenu;
 
-						if (winner != null)
+						if (member != null)
 						{
-							AvatarsManager.Instance.HideLobbyAvatar(winner.playerId);
-							OnlineLobbyPanel.Instance.OnMemberLeft(winner.playerId);
+							AvatarsManager.Instance.HideLobbyAvatar(member.playerId);
+							OnlineLobbyPanel.Instance.OnMemberLeft(member.playerId);
 						}
-						OnMemberLeft(winner, steamId, true);
+						OnMemberLeft(member, steamId, true);
 
 						StopTimer(LobbyTimerType.KickTimer);
 
@@ -1633,21 +1633,21 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 				{
 					case ClientState.Playing:
 					case ClientState.Died:
-						OnMemberLeftInGame(winner, steamId);
-						if (winner != null)
+						OnMemberLeftInGame(member, steamId);
+						if (member != null)
 						{
-							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+							OnPlayerDied(member.playerId, member.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
 						}
 						break;
 
 					case ClientState.WarmupLevel:
-						OnMemberLeftInGame(winner, steamId);
+						OnMemberLeftInGame(member, steamId);
 						break;
 
 					case ClientState.RoundFinished:
 
 						StopTimer(LobbyTimerType.KickTimer);
-						OnMemberLeftInGame(winner, steamId);
+						OnMemberLeftInGame(member, steamId);
 
 						if (GetNumLobbyMembers() == 1)
 						{
@@ -1667,10 +1667,10 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 						break;
 
 					case ClientState.RestartingConnection:
-						OnMemberLeftInGame(winner, steamId);
-						if (winner != null)
+						OnMemberLeftInGame(member, steamId);
+						if (member != null)
 						{
-							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+							OnPlayerDied(member.playerId, member.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
 						}
 
 						if (!oldLobbyOwner && imLobbyOwner)
@@ -1681,10 +1681,10 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 						break;
 
 					case ClientState.RestartingScene:
-						OnMemberLeftInGame(winner, steamId);
-						if (winner != null)
+						OnMemberLeftInGame(member, steamId);
+						if (member != null)
 						{
-							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+							OnPlayerDied(member.playerId, member.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
 						}
 
 						if (GetNumLobbyMembers() == 1)
@@ -1698,10 +1698,10 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 						break;
 
 					case ClientState.Connected:
-						OnMemberLeftInGame(winner, steamId);
-						if (winner != null)
+						OnMemberLeftInGame(member, steamId);
+						if (member != null)
 						{
-							OnPlayerDied(winner.playerId, winner.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
+							OnPlayerDied(member.playerId, member.steamID.m_SteamID, true, TypeGameOver.playerLeft, false);
 						}
 
 						if (GetNumLobbyMembers() == 1)
@@ -1918,9 +1918,9 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		{
 			if (member.playerId != 0 && GameManager.Instance.PlayerCount == 4 && GameManager.Instance.GetPlayerPoints(0) >= GameManager.Instance.GetPlayerPoints(playerId) + 20)
 			{
-				var much_faster_4_maps_played = SaveManager.GetIntValue(IntKeys.MuchFaster4PlayerMatches, 0) + 1;
+				var muchFaster4PlayerMatches = SaveManager.GetIntValue(IntKeys.MuchFaster4PlayerMatches, 0) + 1;
 
-				SaveManager.SetIntValue(IntKeys.MuchFaster4PlayerMatches, much_faster_4_maps_played);
+				SaveManager.SetIntValue(IntKeys.MuchFaster4PlayerMatches, muchFaster4PlayerMatches);
 				AchievementsManager.CheckOldSchoolSmith();
 			}
 
@@ -1943,9 +1943,9 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 			if (member.playerId != 0 && GameManager.Instance.PlayerCount == 4 && GameManager.Instance.GetPlayerPoints(0) >= points + 20)
 			{
-				var much_faster_4_maps_played = SaveManager.GetIntValue(IntKeys.MuchFaster4PlayerMatches, 0) + 1;
+				var muchFaster4PlayerMatches = SaveManager.GetIntValue(IntKeys.MuchFaster4PlayerMatches, 0) + 1;
 
-				SaveManager.SetIntValue(IntKeys.MuchFaster4PlayerMatches, much_faster_4_maps_played);
+				SaveManager.SetIntValue(IntKeys.MuchFaster4PlayerMatches, muchFaster4PlayerMatches);
 				AchievementsManager.CheckOldSchoolSmith();
 			}
 
@@ -2220,8 +2220,8 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 			if (GameManager.Instance.PlayerCount == 4)
 			{
-				var wins_4_maps_played = SaveManager.GetIntValue(IntKeys.Win4PlayerMatches, 0) + 1;
-				SaveManager.SetIntValue(IntKeys.Win4PlayerMatches, wins_4_maps_played);
+				var win4PlayerMatches = SaveManager.GetIntValue(IntKeys.Win4PlayerMatches, 0) + 1;
+				SaveManager.SetIntValue(IntKeys.Win4PlayerMatches, win4PlayerMatches);
 				AchievementsManager.CheckIcebreakerSmith();
 			}
 		}
