@@ -48,7 +48,7 @@ public class ConveyorPrinter : MonoBehaviour
 		MoveBox m = playerManager.moveBox;
 		if (m.GetAnimateStep()) return;
 		string now = "";
-		for (int k = 0; playerManager.IsPlayerActivte && k < m.lista.Count; k++)
+		for (int k = 0; playerManager.IsPlayerActive && k < m.lista.Count; k++)
 		{
 			BoxType t = m.lista[(m.indexFirstBox + k) % m.lista.Count].GetTypeBox();
 			now += (k > 0 ? " " : "") + (t == BoxType.blue ? "B" : t == BoxType.redPlus ? "R+" : "R");

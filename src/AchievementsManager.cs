@@ -26,130 +26,130 @@ public static class AchievementsManager {
     }
 
     public static void CheckBarbarianSmith(){
-        bool isAchived = SaveManager.GetCurrentLevel() >= 5;
+        bool isAchieved = SaveManager.GetCurrentLevel() >= 5;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement BarbarianSmith: " + isAchived + ", " + SaveManager.GetCurrentLevel());
+            Debug.Log("Achievement BarbarianSmith: " + isAchieved + ", " + SaveManager.GetCurrentLevel());
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.BarbarianSmith);
     }
 
     public static void CheckOgreSmith(){
-        bool isAchived = SaveManager.GetCurrentLevel() >= 7;
+        bool isAchieved = SaveManager.GetCurrentLevel() >= 7;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement OgreSmith: " + isAchived + ", " + SaveManager.GetCurrentLevel());
+            Debug.Log("Achievement OgreSmith: " + isAchieved + ", " + SaveManager.GetCurrentLevel());
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.OgreSmith);
     }
 
     public static void CheckSailorSmith(){
-        bool isAchived = SaveManager.GetCurrentLevel() >= 10;
+        bool isAchieved = SaveManager.GetCurrentLevel() >= 10;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement SailorSmith: " + isAchived + ", " + SaveManager.GetCurrentLevel());
+            Debug.Log("Achievement SailorSmith: " + isAchieved + ", " + SaveManager.GetCurrentLevel());
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.SailorSmith);
     }
 
     public static void CheckLoyalSmith(){
         int launchTimes = SaveManager.GetIntValue(IntKeys.LaunchTimes, 0);
-        bool isAchived = launchTimes >= 7;
+        bool isAchieved = launchTimes >= 7;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement LoyalSmith: " + isAchived + ", " + launchTimes);
+            Debug.Log("Achievement LoyalSmith: " + isAchieved + ", " + launchTimes);
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.LoyalSmith);
     }
 
     public static void CheckMultiAnvil(){
         int totalMultiPlays = (int)SaveManager.GetULongValue(ULongKeys.TotalMultiPlays, 0ul);
-        bool isAchived = totalMultiPlays >= 10;
+        bool isAchieved = totalMultiPlays >= 10;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement MultiAnvil: " + isAchived + ", " + totalMultiPlays);
+            Debug.Log("Achievement MultiAnvil: " + isAchieved + ", " + totalMultiPlays);
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.MultiAnvil);
     }
 
     public static void CheckShowRealBlackSmith(){
-        bool isAchived = false;
+        bool isAchieved = false;
         int winSteamIDCount = SaveManager.GetIntValue(IntKeys.WinSteamIDCount, 0);
         ulong totalWins = SaveManager.GetULongValue(ULongKeys.TotalWins, 0ul);        
-        isAchived = (totalWins >= 5) && winSteamIDCount >= 5;
+        isAchieved = (totalWins >= 5) && winSteamIDCount >= 5;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement ShowRealBlackSmith: " + isAchived + ", " + totalWins + ", " + winSteamIDCount);
+            Debug.Log("Achievement ShowRealBlackSmith: " + isAchieved + ", " + totalWins + ", " + winSteamIDCount);
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.ShowRealBlackSmith);
     }
 
      public static void CheckPioneerSmith(){
-        bool isAchived = false;
+        bool isAchieved = false;
         int winStrongerSteamIDCount = SaveManager.GetIntValue(IntKeys.WinStrongerSteamIDCount, 0); 
-        isAchived = winStrongerSteamIDCount >= 10;
+        isAchieved = winStrongerSteamIDCount >= 10;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement PioneerSmith: " + isAchived + ", " + winStrongerSteamIDCount);
+            Debug.Log("Achievement PioneerSmith: " + isAchieved + ", " + winStrongerSteamIDCount);
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.PioneerSmith);
     }
 
     public static void CheckOldSchoolSmith(){
         int muchFaster4PlayerMatches = SaveManager.GetIntValue(IntKeys.MuchFaster4PlayerMatches, 0);
-        bool isAchived = muchFaster4PlayerMatches >= 25;
+        bool isAchieved = muchFaster4PlayerMatches >= 25;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement OldSchoolSmith: " + isAchived + ", " + muchFaster4PlayerMatches);
+            Debug.Log("Achievement OldSchoolSmith: " + isAchieved + ", " + muchFaster4PlayerMatches);
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.OldSchoolSmith);
     }
 
     public static void CheckSteamerSmith(){
-        bool isAchived = SaveManager.GetCurrentLevel() >= 13;
+        bool isAchieved = SaveManager.GetCurrentLevel() >= 13;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement SteamerSmith: " + isAchived + ", " + SaveManager.GetCurrentLevel());
+            Debug.Log("Achievement SteamerSmith: " + isAchieved + ", " + SaveManager.GetCurrentLevel());
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.SteamerSmith);
     }
 
     public static void CheckIcebreakerSmith(){
         int win4PlayerMatches = SaveManager.GetIntValue(IntKeys.Win4PlayerMatches, 0);
-        bool isAchived = win4PlayerMatches >= 44;
+        bool isAchieved = win4PlayerMatches >= 44;
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement IcebreakerSmith: " + isAchived + ", " + win4PlayerMatches);
+            Debug.Log("Achievement IcebreakerSmith: " + isAchieved + ", " + win4PlayerMatches);
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.IcebreakerSmith);
     }
 
     public static void CheckBlackCharacterSmith(){
-        bool isAchived = false;
+        bool isAchieved = false;
 
         foreach(LobbyMember member in LobbyMembersManager.LobbyMembers.Values){                 
             if(member.playerId != 0){              
                 if(member.charId == (int)Characters.GhostSmith || member.charId == (int)Characters.PirateSmith){                    
-                    isAchived = true;                    
+                    isAchieved = true;                    
                     break;
                 }
             }
         }
 
         if (Debugger.Achievement) 
-            Debug.Log("Achievement BlackCharacterSmith: " + isAchived);
+            Debug.Log("Achievement BlackCharacterSmith: " + isAchieved);
 
-        if (isAchived)
+        if (isAchieved)
             Platform.Current.UnlockAchievement(AchievementID.BlackCharacterSmith);
     }
 

@@ -83,7 +83,7 @@ public class AudioManager : MonoBehaviour
 		FadeMusic(0.25f);
 	}
 
-	public void FadeInMusicVolue()
+	public void FadeInMusicVolume()
 	{
 		FadeMusic(1f);
 	}

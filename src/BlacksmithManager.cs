@@ -32,11 +32,11 @@ public class BlacksmithManager : MonoBehaviour
     private Color _transparent = new Color(1, 1, 1, 0);
 
     private bool isBlock;
-    int intRed, intBlue, intYelow;
+    int intRed, intBlue, intYellow;
     bool canUpdate = true;
 
     // Anvil:
-    float currenTime;
+    float currentTime;
     float timeNormalized;
     int currentLevel = 0;
 
@@ -58,7 +58,7 @@ public class BlacksmithManager : MonoBehaviour
 
     void Update()
     {
-        if (playerManager.IsPlayerActivte && guiManager.StateGame == StateGame.inGame && !GameManager.Instance.IsPlayerDead(GetPlayerID) && S.GameMode == GameMode.Local)
+        if (playerManager.IsPlayerActive && guiManager.StateGame == StateGame.inGame && !GameManager.Instance.IsPlayerDead(GetPlayerID) && S.GameMode == GameMode.Local)
             SetAnvilHeatScale();
     }
 
@@ -146,7 +146,7 @@ public class BlacksmithManager : MonoBehaviour
 
             intBlue = 0;
             intRed = 0;
-            intYelow = 0;
+            intYellow = 0;
         }
     }
 
@@ -207,8 +207,8 @@ public class BlacksmithManager : MonoBehaviour
 
         if (canUpdate)
         {
-            CounterClik();
-            intYelow++;
+            CounterClick();
+            intYellow++;
         }
     }
 
@@ -218,7 +218,7 @@ public class BlacksmithManager : MonoBehaviour
 
         if (canUpdate)
         {
-            CounterClik();
+            CounterClick();
             intRed++;
         }
     }
@@ -244,7 +244,7 @@ public class BlacksmithManager : MonoBehaviour
     {
         if (canUpdate)
         {
-            CounterClik();
+            CounterClick();
             intBlue++;
         }
     }
@@ -302,7 +302,7 @@ public class BlacksmithManager : MonoBehaviour
         GameOver(type);
     }
 
-    void CounterClik()
+    void CounterClick()
     {
         counterClicksSweat++;
         counterClicksGameplay++;
@@ -363,12 +363,12 @@ public class BlacksmithManager : MonoBehaviour
             if (currentLevel > currentBackgroundLevel)
             {
                 currentBackgroundLevel++;
-                UnlockBakcground(currentBackgroundLevel);
+                UnlockBackground(currentBackgroundLevel);
             }
         }
     }
 
-    void UnlockBakcground(int level)
+    void UnlockBackground(int level)
     {
         backgroundManager.SetBackground(level);
     }
@@ -378,7 +378,7 @@ public class BlacksmithManager : MonoBehaviour
         playerManager.InGameGUI.ShowFlagLevel(level);
     }
 
-    public int CheckBlowHamer()
+    public int CheckBlowHammer()
     {
         if (moveBox.lista[moveBox.indexFirstBox].GetTypeBox() == BoxType.redPlus)
             return 0;
@@ -479,8 +479,8 @@ public class BlacksmithManager : MonoBehaviour
     {
         updateValue = false;
 
-        currenTime = S.timepressure[currentLevel] / (100f / S.startingPositionAnvil);
-        timeNormalized = currenTime / S.timepressure[currentLevel];
+        currentTime = S.timepressure[currentLevel] / (100f / S.startingPositionAnvil);
+        timeNormalized = currentTime / S.timepressure[currentLevel];
 
         imageKowadloCzerwone.fillAmount = 0.5f;
         imageKowadloBiale.fillAmount = 0.5f;
@@ -488,9 +488,9 @@ public class BlacksmithManager : MonoBehaviour
 
     void AddTimeOfHit()
     {
-        currenTime += S.timepressure[currentLevel] / (100f / S.increasedScaleOfAnvilArray[currentLevel]);
-        if (currenTime > S.timepressure[currentLevel])
-            currenTime = S.timepressure[currentLevel];
+        currentTime += S.timepressure[currentLevel] / (100f / S.increasedScaleOfAnvilArray[currentLevel]);
+        if (currentTime > S.timepressure[currentLevel])
+            currentTime = S.timepressure[currentLevel];
     }
 
     public bool TimepressureReachesLimit()
@@ -503,8 +503,8 @@ public class BlacksmithManager : MonoBehaviour
 
     void SetAnvilHeatScale()
     {
-        currenTime -= Time.deltaTime;
-        timeNormalized = currenTime / S.timepressure[currentLevel];
+        currentTime -= Time.deltaTime;
+        timeNormalized = currentTime / S.timepressure[currentLevel];
 
         audioManager.SetMusicPitch(timeNormalized);
 

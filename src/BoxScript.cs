@@ -10,7 +10,7 @@ public class BoxScript : MonoBehaviour
 
     }
 
-    public void PlayEfect(string name_anim)
+    public void PlayEffect(string name_anim)
     {
         animator[index].SetTrigger(name_anim);
         index++;

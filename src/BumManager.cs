@@ -13,19 +13,19 @@ public class BumManager : MonoBehaviour
 
     Color gray = new Color(0.63f, 0.63f, 0.63f, 1);
 
-    public void SetImage(float normalizeEfect)
+    public void SetImage(float normalizeEffect)
     {
-        if (normalizeEfect > 1)
-            normalizeEfect = 1;
+        if (normalizeEffect > 1)
+            normalizeEffect = 1;
 
-        if (normalizeEfect < 0)
-            normalizeEfect = 0;
+        if (normalizeEffect < 0)
+            normalizeEffect = 0;
 
-        normalizeColor = Color.Lerp(Color.white, gray, normalizeEfect);
+        normalizeColor = Color.Lerp(Color.white, gray, normalizeEffect);
 
         for (int i = 0; i < greyscaleRenderer.Length; i++)
         {
-            greyscaleRenderer[i].material.SetFloat("_EffectAmount", normalizeEfect);
+            greyscaleRenderer[i].material.SetFloat("_EffectAmount", normalizeEffect);
             greyscaleRenderer[i].material.color = normalizeColor;
         }
     }

@@ -17,7 +17,7 @@ public class CountdownManager : MonoBehaviour
 	public Image imageBackground;
 
 	private float timeNormalized;
-	private float currenTime;
+	private float currentTime;
 	private float timeSegment;
 	private float startTime;
 	private bool startCount;
@@ -88,7 +88,7 @@ public class CountdownManager : MonoBehaviour
 
 	public void StartCountdown(int round)
 	{
-		PrepareCountdonw(round);
+		PrepareCountdown(round);
 		StartCoroutine(countdown = IECountdown());
 	}
 
@@ -97,7 +97,7 @@ public class CountdownManager : MonoBehaviour
 		StartCoroutine(countdown = IECountdown());
 	}
 
-	public void PrepareCountdonw(int round) {
+	public void PrepareCountdown(int round) {
 		textRound.text = string.Format("ROUND {0}", round);
 
 		if(GetPlayerID == 0) {
@@ -137,7 +137,7 @@ public class CountdownManager : MonoBehaviour
 		timeSegment = 0.5f;
 		float timeSegmentBreak = timeSegment / 5f;
 		startTime = timeSegment * 4;
-		currenTime = startTime;
+		currentTime = startTime;
 		imageBackground.canvasRenderer.SetAlpha(0.75f);
 		panelCountdown.alpha = 1;
 		startCount = true;
@@ -180,7 +180,7 @@ public class CountdownManager : MonoBehaviour
 		playerManager.InGameGUI.ChangePauseButtonState(true);
 		guiManager.StateGame = StateGame.inGameGamer;
 		if(GetPlayerID == 0) {
-			AudioManager.Instance.FadeInMusicVolue();
+			AudioManager.Instance.FadeInMusicVolume();
 		}
 		imageBackground.CrossFadeAlpha(0, timeSegmentBreak, true);
 		yield return new WaitForSeconds(timeSegmentBreak);
@@ -193,7 +193,7 @@ public class CountdownManager : MonoBehaviour
 		timeSegment = 1f;
 		float timeSegmentBreak = timeSegment / 5f;
 		startTime = timeSegment * 3;
-		currenTime = startTime;
+		currentTime = startTime;
 		yield return new WaitForSeconds(timeSegment);
 		startCount = true;
 		imageProgress.enabled = true;
@@ -253,7 +253,7 @@ public class CountdownManager : MonoBehaviour
 		guiManager.StateGame = StateGame.inGameGamer;
 
 		if(GetPlayerID == 0) {
-			AudioManager.Instance.FadeInMusicVolue();
+			AudioManager.Instance.FadeInMusicVolume();
 		}
 
 		imageBackground.CrossFadeAlpha(0, timeSegmentBreak, true);
@@ -271,8 +271,8 @@ public class CountdownManager : MonoBehaviour
 
 	void Progress() 
 	{
-		currenTime = currenTime - Time.deltaTime;
-		timeNormalized = Mathf.InverseLerp(0, startTime, currenTime);
+		currentTime = currentTime - Time.deltaTime;
+		timeNormalized = Mathf.InverseLerp(0, startTime, currentTime);
 
 		if(timeNormalized < 0) {
 			startCount = false;

@@ -18,29 +18,29 @@ public class HammerManager : MonoBehaviour {
 	}
 
 	public void EventHitHammer () {
-		if (blacksmithManager.CheckBlowHamer () == 0) {
+		if (blacksmithManager.CheckBlowHammer () == 0) {
 
 			audioManager.AudioTapBonus();
 
 			blacksmithManager.SetBlowRedShoe ();
-			boxScript.PlayEfect("hit_red_shoe");
+			boxScript.PlayEffect("hit_red_shoe");
 			
-		} else if (blacksmithManager.CheckBlowHamer () == 1) {
+		} else if (blacksmithManager.CheckBlowHammer () == 1) {
 			
 
 			audioManager.AudioTapHammerAnvil();
 
 			blacksmithManager.SetBlowRed ();
-			boxScript.PlayEfect("hit_red_ok");
+			boxScript.PlayEffect("hit_red_ok");
 			
 			
-		} else if (blacksmithManager.CheckBlowHamer () == 2&&!blacksmithManager.IsOtherPlayer) {
+		} else if (blacksmithManager.CheckBlowHammer () == 2&&!blacksmithManager.IsOtherPlayer) {
 			
 
 			audioManager.AudioTapBurnout();
 
 			blacksmithManager.SetBlowRedBad ();
-			boxScript.PlayEfect("hit_red_bad");
+			boxScript.PlayEffect("hit_red_bad");
 			
 
 			if(!S.immortality)
@@ -57,7 +57,7 @@ public class HammerManager : MonoBehaviour {
 		audioManager.AudioTapBurnout();
 		
 		blacksmithManager.SetBlowRedBad ();
-		boxScript.PlayEfect("hit_red_bad");
+		boxScript.PlayEffect("hit_red_bad");
 		
 		
 		if(!S.immortality)
@@ -72,7 +72,7 @@ public class HammerManager : MonoBehaviour {
 		audioManager.AudioTapDiscardHeavymetal();
 		
 		blacksmithManager.SetBlowBlueBad ();
-		boxScript.PlayEfect("hit_blue_bad");
+		boxScript.PlayEffect("hit_blue_bad");
 	}
 
 	public void EventHitPliers () {
@@ -83,7 +83,7 @@ public class HammerManager : MonoBehaviour {
 			audioManager.AudioTapHammerSwing();
 
 			blacksmithManager.SetBlowBlue ();
-			boxScript.PlayEfect("hit_blue_ok");
+			boxScript.PlayEffect("hit_blue_ok");
 			
 			
 		} else if (blacksmithManager.CheckBlowPliers () == 4&&!blacksmithManager.IsOtherPlayer) {
@@ -92,7 +92,7 @@ public class HammerManager : MonoBehaviour {
 			audioManager.AudioTapDiscardHeavymetal();
 
 			blacksmithManager.SetBlowBlueBad ();
-			boxScript.PlayEfect("hit_blue_bad");
+			boxScript.PlayEffect("hit_blue_bad");
 			
 		}
 	}

@@ -68,8 +68,8 @@ public interface IPlatform
     /// <param name="stat">Stat.</param>
     float GetFloatUserStat(StatisticID stat);
     int GetIntUserStat(StatisticID stat);
-    long GetIntGloblStat(StatisticID stat);
-    double GetFloatGloblStat(StatisticID stat);
+    long GetIntGlobalStat(StatisticID stat);
+    double GetFloatGlobalStat(StatisticID stat);
     void SetStatsInt(StatisticID statID, int value, bool send = true);
     void SetStatsFloat(StatisticID statID, float value, bool send = true);
     bool StoreStats();

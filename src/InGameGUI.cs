@@ -43,14 +43,14 @@ public class InGameGUI : MonoBehaviour
     /// </summary>
     private bool isBum = false;
 
-    //grayscale efect
+    //grayscale effect
     public Image[] greyscaleImage;
     public Text[] greyscaleText;
     public SpriteRenderer[] greyscaleRenderer;
     /// <summary>
     /// Shared by the greyscale fade in and fade out coroutines; both write them.
     /// </summary>
-    private float currenTime = 0f;
+    private float currentTime = 0f;
     private float timeNormalized = 0f;
 
     public int GetPlayerID
@@ -311,14 +311,14 @@ public class InGameGUI : MonoBehaviour
             }
 
             playerManager.bumManager.SetBumImage();
-            currenTime = 0;
+            currentTime = 0;
             timeNormalized = 0f;
             // Raises the effect from 0 to 1 over S.fadeTimeInGrayscale, one step per frame, with
             // the value clamped to 0..1.
-            while (currenTime < S.fadeTimeInGrayscale)
+            while (currentTime < S.fadeTimeInGrayscale)
             {
-                currenTime += Time.deltaTime;
-                timeNormalized = currenTime / S.fadeTimeInGrayscale;
+                currentTime += Time.deltaTime;
+                timeNormalized = currentTime / S.fadeTimeInGrayscale;
 
                 if (timeNormalized > 1) { timeNormalized = 1; }
                 if (timeNormalized < 0) { timeNormalized = 0; }
@@ -373,11 +373,11 @@ public class InGameGUI : MonoBehaviour
         playerManager.bumManager.SetNormalImage();
         // Counts the timer down from half the greyscale fade time, so restoring colour takes half
         // as long as the fade to grey.
-        currenTime = S.fadeTimeInGrayscale / 2;
-        while (currenTime > 0)
+        currentTime = S.fadeTimeInGrayscale / 2;
+        while (currentTime > 0)
         {
-            currenTime -= Time.deltaTime;
-            timeNormalized = currenTime / (S.fadeTimeInGrayscale / 2);
+            currentTime -= Time.deltaTime;
+            timeNormalized = currentTime / (S.fadeTimeInGrayscale / 2);
 
             if (timeNormalized > 1) { timeNormalized = 1; }
             if (timeNormalized < 0) { timeNormalized = 0; }
@@ -390,10 +390,10 @@ public class InGameGUI : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
     }
 
-    private void SetImage(float normalizeEfect)
+    private void SetImage(float normalizeEffect)
     {
-        if (normalizeEfect > 1f) { normalizeEfect = 1f; }
-        if (normalizeEfect < 0f) { normalizeEfect = 0f; }
+        if (normalizeEffect > 1f) { normalizeEffect = 1f; }
+        if (normalizeEffect < 0f) { normalizeEffect = 0f; }
 
         for (int i = 0; i < greyscaleRenderer.Length; i++)
         {
@@ -401,20 +401,20 @@ public class InGameGUI : MonoBehaviour
             // runs.
             if (greyscaleRenderer[i] != null)
             {
-                greyscaleRenderer[i].material.SetFloat("_EffectAmount", normalizeEfect);
+                greyscaleRenderer[i].material.SetFloat("_EffectAmount", normalizeEffect);
             }
         }
         for (int i = 0; i < greyscaleImage.Length; i++)
         {
             if (greyscaleImage[i] != null)
             {
-                greyscaleImage[i].material.SetFloat("_EffectAmount", normalizeEfect);
+                greyscaleImage[i].material.SetFloat("_EffectAmount", normalizeEffect);
             }
         }
 
         // Texts cannot use the shader, so they are dimmed instead: effect 1 gives grey 0.4, effect
         // 0 gives white, and alpha stays 1.
-        float colorX = 1 - normalizeEfect * 0.6f;
+        float colorX = 1 - normalizeEffect * 0.6f;
         for (int i = 0; i < greyscaleText.Length; i++)
         {
             if (greyscaleText[i] != null)

@@ -5,7 +5,7 @@
  * per direction and per player, stored in two 4 by 4 arrays. LateUpdate clears that cooldown on
  * release or after menuColdown seconds, so a held stick repeats. HandleInput submits, or moves the
  * selection along Unity UI navigation links from its own tracked selection. ClearBlacksmithInput
- * must run before UpdateBlacksmitInputs or the Pressed methods, and each minigame button fires
+ * must run before UpdateBlacksmithInputs or the Pressed methods, and each minigame button fires
  * once per push.
  */
 using UnityEngine;
@@ -476,7 +476,7 @@ public class InputHandlerManager : MonoBehaviour
         blacksmithInputCooldown.Add(PlayerID.Four, new bool[2]);
     }
 
-    public void UpdateBlacksmitInputs(PlayerID playerId)
+    public void UpdateBlacksmithInputs(PlayerID playerId)
     {
         for (int i = 0; i < 2; i++)
         {
@@ -529,7 +529,7 @@ public class InputHandlerManager : MonoBehaviour
             }
         }
 
-        // True for the left push recorded by UpdateBlacksmitInputs, or for that gamepad button
+        // True for the left push recorded by UpdateBlacksmithInputs, or for that gamepad button
         // pressed this frame.
         return blacksmithInput[playerId][0] || temp;
     }

@@ -62,7 +62,7 @@ public class LocalEndPanel : MonoBehaviour
         StopCoroutine("ShowCoroutine");
         thisAnimator.ResetTrigger("show_popup");
         thisAnimator.SetTrigger("hide_popup");
-        AudioManager.Instance.FadeInMusicVolue();
+        AudioManager.Instance.FadeInMusicVolume();
         GameManager.Instance.DisableInput();
     }
     

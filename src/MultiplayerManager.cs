@@ -15,7 +15,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 	// ------------------------------------------------------------------------
 	// Private Variables
 
-	private bool gameInProgess;
+	private bool gameInProgress;
 
 	private LobbyManager lobbyManager;
 	private SteamNetwork steamNetwork;
@@ -64,7 +64,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 	public bool IsGameInProgress
 	{
-		get { return gameInProgess; }
+		get { return gameInProgress; }
 	}
 
 	public bool IsStatusBarVisible()
@@ -135,7 +135,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 				case ClientState.Connecting:
 					GUIManager.Instance.StateGame = StateGame.isLock;
-					gameInProgess = true;
+					gameInProgress = true;
 					EnableWatchDog(15f);
 					GameManager.Instance.DisableInput();
 					StopAllTimers();
@@ -144,7 +144,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 				case ClientState.RestartingConnection:
 					GUIManager.Instance.StateGame = StateGame.isLock;
-					gameInProgess = true;
+					gameInProgress = true;
 					EnableWatchDog(10f);
 					GameManager.Instance.DisableInput();
 					StopAllTimers();
@@ -251,9 +251,9 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 	public void Reset()
 	{
-		ClearErrorVisble();
+		ClearErrorVisible();
 		isReloading = false;
-		gameInProgess = false;
+		gameInProgress = false;
 		isPlayNow = false;
 		isWaitingForConnecting = false;
 	}
@@ -502,7 +502,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		return steamNetwork.GetNumLobbyMembers();
 	}
 
-	public void ClearErrorVisble()
+	public void ClearErrorVisible()
 	{
 		isErrorVisible = false;
 	}
@@ -939,14 +939,14 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		steamNetwork.JoinLobby(lobby);
 	}
 
-	private void OnLeaveLobby(bool stopAllCourtines)
+	private void OnLeaveLobby(bool stopAllCoroutines)
 	{
 		LobbyMembersManager.ClearAll();
 		PresentationManager.Instance.StopAllPresentationCoroutines();
 		GameManager.Instance.SetNetworkClient(null);
 
 		StopAllTimers();
-		if (stopAllCourtines)
+		if (stopAllCoroutines)
 		{
 			StopAllCoroutines();
 		}
@@ -954,7 +954,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		DisableWatchDog();
 
 		isReloading = false;
-		gameInProgess = false;
+		gameInProgress = false;
 		imLobbyOwner = false;
 		wasInvited = false;
 		isPlayNow = false;
@@ -965,14 +965,14 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		ClientState = ClientState.None;
 	}
 
-	public void LeaveLobby(bool stopAllCourtines)
+	public void LeaveLobby(bool stopAllCoroutines)
 	{
 		if (Debugger.Multiplayer)
 		{
 			Debug.Log("MultiplayerManager: LeaveLobby");
 		}
 
-		OnLeaveLobby(stopAllCourtines);
+		OnLeaveLobby(stopAllCoroutines);
 		steamNetwork.LeaveLobby();
 	}
 
@@ -1032,7 +1032,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 	{
 		if (steamNetwork.IsLobbyValid())
 		{
-			if (gameInProgess &&
+			if (gameInProgress &&
 				ClientState != ClientState.Connecting &&
 				ClientState != ClientState.Connected)
 			{
@@ -1508,7 +1508,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 
 	public void SetLobbyMemberLimit(int count, bool checkLobby)
 	{
-		steamNetwork.SetLobbyMemmberMaxCount(count);
+		steamNetwork.SetLobbyMemberMaxCount(count);
 		LobbyMembersManager.SetPlayersCount(count);
 
 		if (!checkLobby)
@@ -1576,7 +1576,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 						break;
 
 					default:
-						gameInProgess = false;
+						gameInProgress = false;
 						GUIManager.Instance.StateGame = StateGame.inMenu;
 
 						if (member != null)
@@ -1609,7 +1609,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 							{
 								isPlayNow = false;
 
-								steamNetwork.SetLobbyMemmberMaxCount(4);
+								steamNetwork.SetLobbyMemberMaxCount(4);
 								lobbyManager.OpenLobby(isPrivateLobby);
 								lobbyManager.SetLobbyData(LobbyDataKey.PlayNow, false.ToString());
 							}
@@ -1654,7 +1654,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 							StopAllTimers();
 
 							ClientState = ClientState.GameFinished;
-							gameInProgess = false;
+							gameInProgress = false;
 
 							CalculateEloChange(true);
 							GameManager.Instance.SetPlayerWins(0, 3);
@@ -2165,7 +2165,7 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		StopAllTimers();
 
 		ClientState = ClientState.RoundFinished;
-		gameInProgess = false;
+		gameInProgress = false;
 	}
 
 	public void EndOfMatch(bool iWin)
@@ -2173,14 +2173,14 @@ public class MultiplayerManager : MonoBehaviour, INetworkClient
 		StopAllTimers();
 
 		ClientState = ClientState.GameFinished;
-		gameInProgess = false;
+		gameInProgress = false;
 
 		CalculateEloChange(iWin);
 	}
 
 	public void ExitFromGame()
 	{
-		if (gameInProgess)
+		if (gameInProgress)
 		{
 			winnerId = 1;
 			CalculateEloChange(false, 2);

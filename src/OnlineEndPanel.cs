@@ -121,7 +121,7 @@ public class OnlineEndPanel : MonoBehaviour
 		StopCoroutine("ShowCoroutine");
 		thisAnimator.ResetTrigger("show_popup");
 		thisAnimator.SetTrigger("hide_popup");
-		AudioManager.Instance.FadeInMusicVolue();
+		AudioManager.Instance.FadeInMusicVolume();
 		GameManager.Instance.DisableInput();
 	}
 

@@ -45,7 +45,7 @@ public class PausePopupPanel : MonoBehaviour
 		animatorPanelPopupPause.ResetTrigger("show_popup");
 		animatorPanelPopupPause.SetTrigger("hide_popup");
 
-		AudioManager.Instance.FadeInMusicVolue();
+		AudioManager.Instance.FadeInMusicVolume();
 	}
 	
 	public void OnButtoPlay()

@@ -20,7 +20,7 @@ public class Platform : MonoBehaviour
 	public static bool isPaused = false;
 	public static string previousScene = string.Empty;
 
-	public static bool mouseIsHiden = false;
+	public static bool mouseIsHidden = false;
 
 	static bool _platformInitialized = false;
 	

@@ -21,7 +21,7 @@ public class PlayerManager : MonoBehaviour
     public int CurrentSeed       { get { return currentSeed; } }
     public FastRandom Randomizer { get { return randomizer; } }
     
-	public bool IsPlayerActivte  { get { return isPlayerActive; } }
+	public bool IsPlayerActive  { get { return isPlayerActive; } }
     
 	void Awake()
 	{
@@ -44,7 +44,7 @@ public class PlayerManager : MonoBehaviour
 			}
 			else if(S.GameMode == GameMode.Online)
 			{
-				countdownManager.PrepareCountdonw(GameManager.Instance.CurrentRound + 1);
+				countdownManager.PrepareCountdown(GameManager.Instance.CurrentRound + 1);
 
 				if(playerID == PlayerID.One)
 				{
@@ -143,16 +143,16 @@ public class PlayerManager : MonoBehaviour
 			if(S.GameMode == GameMode.Online && playerID != PlayerID.One)
 				return;
 
-            InputHandlerManager.Instance.UpdateBlacksmitInputs(PlayerID.One);
-            InputHandlerManager.Instance.UpdateBlacksmitInputs(PlayerID.Two);
-            InputHandlerManager.Instance.UpdateBlacksmitInputs(PlayerID.Four);
+            InputHandlerManager.Instance.UpdateBlacksmithInputs(PlayerID.One);
+            InputHandlerManager.Instance.UpdateBlacksmithInputs(PlayerID.Two);
+            InputHandlerManager.Instance.UpdateBlacksmithInputs(PlayerID.Four);
 
 			leftHammer = InputHandlerManager.Instance.PressedLeftHammer();
 			rightPliers = InputHandlerManager.Instance.PressedRightPliers();
 			break;
 
 		case GameMode.Local:
-            InputHandlerManager.Instance.UpdateBlacksmitInputs(playerID);
+            InputHandlerManager.Instance.UpdateBlacksmithInputs(playerID);
             leftHammer = InputHandlerManager.Instance.PressedLeftHammer(playerID);
             rightPliers = InputHandlerManager.Instance.PressedRightPliers(playerID);
 			break;
@@ -185,9 +185,9 @@ public class PlayerManager : MonoBehaviour
 			if(S.GameMode == GameMode.Online && playerID != PlayerID.One)
 				return;
 
-			InputHandlerManager.Instance.UpdateBlacksmitInputs(PlayerID.One);
-			InputHandlerManager.Instance.UpdateBlacksmitInputs(PlayerID.Two);
-			InputHandlerManager.Instance.UpdateBlacksmitInputs(PlayerID.Four);
+			InputHandlerManager.Instance.UpdateBlacksmithInputs(PlayerID.One);
+			InputHandlerManager.Instance.UpdateBlacksmithInputs(PlayerID.Two);
+			InputHandlerManager.Instance.UpdateBlacksmithInputs(PlayerID.Four);
 
 			if(GUIManager.Instance.tutorialManager.IsWaitingForHit)
 				leftHammer = InputHandlerManager.Instance.PressedLeftHammer();

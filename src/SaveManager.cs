@@ -111,11 +111,11 @@ public class SaveManager
         return Mathf.Clamp(level, 1, MaxLevel);
     }
 
-    private const int DEFAUTL_SKILL = 12000;
+    private const int DEFAULT_SKILL = 12000;
 
     public static void ResetSkill()
     {
-        SetIntValue(IntKeys.LastSkill, DEFAUTL_SKILL);
+        SetIntValue(IntKeys.LastSkill, DEFAULT_SKILL);
         UpdatePlayerSkill(0);
     }
 

@@ -31,7 +31,7 @@ public class SingleEndPanel : MonoBehaviour
 	private bool isVisible;
 
 	//Отсчет
-	private float currenTime;
+	private float currentTime;
 	private float timeNormalized;
 	private float addingNumbers;
 	private float timeAddingNumbers;
@@ -117,9 +117,9 @@ public class SingleEndPanel : MonoBehaviour
 		if(bestTime > S.bestTimeGameplay)
 		{
 			S.bestTimeGameplay = bestTime;
-            int bestTimeInMiliseconds = (int)bestTime;
-            MyPlayerPrefs.SetInt("btg", bestTimeInMiliseconds);
-			Platform.Current.ReportScore(LeaderboardID.BestTime, bestTimeInMiliseconds);
+            int bestTimeInMilliseconds = (int)bestTime;
+            MyPlayerPrefs.SetInt("btg", bestTimeInMilliseconds);
+			Platform.Current.ReportScore(LeaderboardID.BestTime, bestTimeInMilliseconds);
 		}
         thisAnimator.ResetTrigger("hide_popup");
         thisAnimator.SetTrigger("show_popup");
@@ -151,7 +151,7 @@ public class SingleEndPanel : MonoBehaviour
         thisAnimator.SetTrigger("hide_popup");
 
         GameManager.Instance.DisableInput();
-		AudioManager.Instance.FadeInMusicVolue();
+		AudioManager.Instance.FadeInMusicVolume();
     }
 
     public void StartAddingNumbers()
@@ -181,16 +181,16 @@ public class SingleEndPanel : MonoBehaviour
 		{
 			timeAddingNumbers = S.timeAddingNumbers[4];
 		}
-		currenTime = timeAddingNumbers;
+		currentTime = timeAddingNumbers;
 		
 		cgAmountHorseshoesGameplay.alpha = 1.0f;
         yield return new WaitForSeconds(0.2f);
 		addingNumbers = oldAmountHorseshoeGameplay;
         int prevPoints = oldAmountHorseshoeGameplay;
-		while (currenTime > 0)
+		while (currentTime > 0)
 		{
-			currenTime -= Time.deltaTime;
-			timeNormalized = currenTime / timeAddingNumbers;
+			currentTime -= Time.deltaTime;
+			timeNormalized = currentTime / timeAddingNumbers;
 			
 			if (timeNormalized > 1)
 				timeNormalized = 1;

@@ -110,12 +110,12 @@ public class SteamAchievementsStats
 		return stats[(int)stat].intValue;
 	}
 
-	public long GetIntGlboalStat(StatisticID stat)
+	public long GetIntGlobalStat(StatisticID stat)
 	{
 		return globalStats[(int)stat].longValue;
 	}
 
-	public double GetFloatGlboalStat(StatisticID stat)
+	public double GetFloatGlobalStat(StatisticID stat)
 	{
 		return globalStats[(int)stat].longValue;
 	}

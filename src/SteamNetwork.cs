@@ -66,7 +66,7 @@ public class SteamNetwork
         m_NetworkReceiver = networkReceiver;
     }
 
-    public void SetLobbyMemmberMaxCount(int count)
+    public void SetLobbyMemberMaxCount(int count)
     {
         if (IsLobbyValid())
         {

@@ -159,9 +159,9 @@ public class SteamPlatform : MonoBehaviour, IPlatform
 		return steamAchievementsStats.GetIntLocalStat(stat);
 	}
 
-	public long GetIntGloblStat(StatisticID stat)
+	public long GetIntGlobalStat(StatisticID stat)
 	{
-		return steamAchievementsStats.GetIntGlboalStat(stat);
+		return steamAchievementsStats.GetIntGlobalStat(stat);
 	}
 
 	public float GetFloatUserStat(StatisticID stat)
@@ -169,9 +169,9 @@ public class SteamPlatform : MonoBehaviour, IPlatform
 		return steamAchievementsStats.GetFloatLocalStat(stat);
 	}
 
-	public double GetFloatGloblStat(StatisticID stat)
+	public double GetFloatGlobalStat(StatisticID stat)
 	{
-		return steamAchievementsStats.GetFloatGlboalStat(stat);
+		return steamAchievementsStats.GetFloatGlobalStat(stat);
 	}
 
 	public void SetStatsFloat(StatisticID statID, float value, bool send = true)

@@ -201,7 +201,7 @@ public class TutorialManager : MonoBehaviour
 
     IEnumerator IEHideTutorial()
     {
-        AudioManager.Instance.FadeInMusicVolue();
+        AudioManager.Instance.FadeInMusicVolume();
         yield return new WaitForSeconds(0.1f);
         TutorialIsHidden();
     }

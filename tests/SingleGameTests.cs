@@ -188,6 +188,6 @@ public class SingleGameTests
         Play.Key(KeyCode.Q, 1.5f);
         Assert.Equal("trigger show_menu", Play.Last("Menu"));
         Assert.Equal(StateGame.inMenu, GUIManager.Instance.StateGame);
-        Assert.False(GameManager.Instance.playerManager[0].IsPlayerActivte);
+        Assert.False(GameManager.Instance.playerManager[0].IsPlayerActive);
     }
 }

@@ -72,7 +72,7 @@ public class SplitScreenTests
         Play.Key(KeyCode.Escape, 2);
         Assert.Equal("trigger show_menu", Play.Last("Menu"));
         Assert.Equal(StateGame.inMenu, Play.Find<GUIManager>().StateGame);
-        Assert.False(Game.playerManager[0].IsPlayerActivte);
+        Assert.False(Game.playerManager[0].IsPlayerActive);
     }
 
     [Fact]

@@ -85,7 +85,7 @@ public class SteamServicesTests
         Play.Start("alice", folder);
         Assert.Equal("2", Play.Last("Rank"));
         Assert.Equal(new[] { 1, 1, 3, 1 }, new[] { 0, 1, 2, 3 }.Select(i => Platform.Current.GetIntUserStat((StatisticID)i)));
-        Assert.Equal(new[] { 2L, 2L, 7L, 3L }, new[] { 0, 1, 2, 3 }.Select(i => Platform.Current.GetIntGloblStat((StatisticID)i)));
+        Assert.Equal(new[] { 2L, 2L, 7L, 3L }, new[] { 0, 1, 2, 3 }.Select(i => Platform.Current.GetIntGlobalStat((StatisticID)i)));
         string ranks = "";
         Play.Find<MenuAvatarPanel>().onRankUpdated += (rank, compared) => ranks += rank + ":" + compared + " ";
         SaveManager.UpdatePlayerSkill(100);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class CallMetchod : MonoBehaviour
+public class CallMethod : MonoBehaviour
 {
     public GameObject callObject1;
     public GameObject callObject2;
