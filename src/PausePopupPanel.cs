@@ -2,7 +2,7 @@
  * Runs the in-game pause popup. Show turns input off, selects the play button, starts the show
  * animation, fades the music and turns input back on after 0.33 s, once the panel counts as
  * visible. Hide clears that flag, starts the hide animation and fades the music back in. Input is
- * read only while visible, paused and in Revenge mode.
+ * read only while visible, paused and in a single game.
  */
 using UnityEngine;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Online jobs with several instances of the game stepped frame by frame together, each in a load of its own; the rules they rest on.
+// Online play with several instances of the game stepped frame by frame together, each in a load of its own; the rules they rest on.
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,4 +1,4 @@
-// Split screen (job 5): two players on one keyboard, the rounds, the anvil heat, the tug-of-war, the match of three wins.
+// Split screen: two players on one keyboard, the rounds, the anvil heat, the tug-of-war, the match of three wins.
 using System.Linq;
 using UnityEngine;
 using Xunit;
